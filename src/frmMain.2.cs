@@ -96,6 +96,8 @@ namespace 数据记录仪配置工具
             
         }
 
+        public delegate void AppendRich_COM(object text);
+
         /// <summary>
         /// 追加接收的数据到richbox中
         /// </summary>
