@@ -479,7 +479,7 @@ namespace 数据记录仪配置工具
                                 // requested, e.g. 小数位数 "3" gives "#0.000" and a sample such as
                                 // 57.123. "0" gives "#0." with no decimals. A non-numeric value
                                 // throws and aborts the whole preview.
-                                string 格式化类型 = "#0." + 0.ToString().PadRight(int.Parse(小数位数), '0');
+                                string 格式化类型 = "#0." + "".PadRight(int.Parse(小数位数), '0');
                                 // The random value is rounded to the same number of places the
                                 // format shows, so the displayed text matches the rounded double.
                                 fmMain.dgw预览.Rows[i].Cells[j].Value = lst预览产生随机数用[j].数据前缀 + GetRandomNumber(10, 100, int.Parse(小数位数)).ToString(格式化类型) + lst预览产生随机数用[j].数据后缀;
@@ -609,7 +609,7 @@ namespace 数据记录仪配置工具
                             string 小数位数 = lst预览产生随机数用[j].小数位数;
                             if (小数位数 != "" )
                             {
-                                string 格式化类型 = "#0." + 0.ToString().PadRight(int.Parse(小数位数), '0');
+                                string 格式化类型 = "#0." + "".PadRight(int.Parse(小数位数), '0');
                                 fmPreview.dgw预览.Rows[i].Cells[j].Value = lst预览产生随机数用[j].数据前缀 + GetRandomNumber(10, 100, int.Parse(小数位数)).ToString(格式化类型) + lst预览产生随机数用[j].数据后缀;
                             }
                             else
@@ -777,7 +777,7 @@ namespace 数据记录仪配置工具
                             string 小数位数 = lst预览产生随机数用[j].小数位数;
                             if (小数位数 != "")
                             {
-                                string 格式化类型 = "#0." + 0.ToString().PadRight(int.Parse(小数位数), '0');
+                                string 格式化类型 = "#0." + "".PadRight(int.Parse(小数位数), '0');
                                 fmPreview.dgw预览.Rows[i].Cells[j].Value = lst预览产生随机数用[j].数据前缀 + GetRandomNumber(10, 100, int.Parse(小数位数)).ToString(格式化类型) + lst预览产生随机数用[j].数据后缀;
                             }
                             else

@@ -2355,7 +2355,7 @@ namespace 数据记录仪配置工具
                             string tmp小数位数 = tmplist详细参数_预览产生随机数用[j].小数位数;
                             if (tmp小数位数 != "")
                             {
-                                string str123456 = "#0." + 0.ToString().PadRight(int.Parse(tmp小数位数), '0');
+                                string str123456 = "#0." + "".PadRight(int.Parse(tmp小数位数), '0');
                                 fmMain.dgw预览.Rows[i].Cells[j].Value = (tmplist详细参数_预览产生随机数用[j].数据前缀 + cls_JSS.GetRandomNumber(10, 100, int.Parse(tmp小数位数)).ToString(str123456) + tmplist详细参数_预览产生随机数用[j].数据后缀);
                             }
                             else
