@@ -1419,10 +1419,10 @@ namespace 数据记录仪配置工具
                                     tmp系统配置.校验方式 = "无校验";
                                     break;
                                 case "1":
-                                    tmp系统配置.校验方式 = "奇校验";
+                                    tmp系统配置.校验方式 = "偶校验";
                                     break;
                                 case "2":
-                                    tmp系统配置.校验方式 = "偶校验";
+                                    tmp系统配置.校验方式 = "奇校验";
                                     break;
                                 default:
                                     AppendRichbox_COM("Error ---> 不支持此主机配置的'校验方式'参数(0,1,2): " + tmp校验方式 + 返回当前日期时间() + Environment.NewLine);
@@ -2190,10 +2190,10 @@ namespace 数据记录仪配置工具
                                     tmp系统配置.校验方式 = "无校验";
                                     break;
                                 case "1":
-                                    tmp系统配置.校验方式 = "奇校验";
+                                    tmp系统配置.校验方式 = "偶校验";
                                     break;
                                 case "2":
-                                    tmp系统配置.校验方式 = "偶校验";
+                                    tmp系统配置.校验方式 = "奇校验";
                                     break;
                                 default:
                                     AppendRichbox_COM("Error ---> 不支持此主机配置的'校验方式'参数(0,1,2): " + tmp校验方式 + 返回当前日期时间() + Environment.NewLine);
@@ -2509,7 +2509,7 @@ namespace 数据记录仪配置工具
                 serialPort_设置串口.DiscardOutBuffer();
                 serialPort_设置串口.DiscardInBuffer();
                 tmpserialPort_设置串口_DataReceived = "";
-                发送数据("");
+                发送数据(cls_SetCOM.指令.cmd_获取系统状态_JM34X);
                 int tmp超时 = 0;
                 //等待返回数据
                 while (true)

@@ -172,4 +172,29 @@ public class LoggerTests
             Assert.Contains(ui.Messages, m => m.StartsWith("警告: "));
         });
     }
+
+    [Fact]
+    public void Port_scan_finds_the_logger_and_saves_its_port()
+    {
+        System.IO.File.Delete(csInit.CurrentDir + "Set.ini");
+        WithLogger(ui =>
+        {
+            ui.Get<ToolStripMenuItem>("扫描串口ToolStripMenuItem").PerformClick();
+            Assert.Equal("通讯串口: /DEV/TTYUSB0", ui.Get<ToolStripStatusLabel>("statust通讯串口").Text);
+            Assert.Contains("Name=/DEV/TTYUSB0", System.IO.File.ReadAllText(csInit.CurrentDir + "Set.ini"));
+        }, connect: false);
+    }
+
+    [Fact]
+    public void Odd_parity_reads_back_as_odd_parity()
+    {
+        WithLogger(ui =>
+        {
+            AddSlaves(ui, 1);
+            ui.Form.dgv_系统参数.Rows[2].Cells["dgv_值_系统参数"].Value = "奇校验";
+            Download(ui);
+            ui.Press("btn取得主机配置参数到界面_参数设置");
+            Assert.Equal("奇校验", Ui.Cell(ui.Form.dgv_系统参数, 2, "dgv_值_系统参数"));
+        });
+    }
 }
