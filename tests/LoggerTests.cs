@@ -15,17 +15,26 @@ public class LoggerTests
 {
     static bool pumping;
 
+    static int Logger(string command)
+    {
+        var p = Process.Start(new ProcessStartInfo("bash", "\"" + Path.Combine(Ui.Root, "stubs", "logger.sh") + "\" " + command) { UseShellExecute = false });
+        p.WaitForExit();
+        return p.ExitCode;
+    }
+
     static void WithLogger(Action<Ui> body, bool connect = true)
     {
-        var p = Process.Start(new ProcessStartInfo("bash", "\"" + Path.Combine(Ui.Root, "stubs", "logger.sh") + "\" start") { UseShellExecute = false });
-        p.WaitForExit();
-        Assert.Equal(0, p.ExitCode);
+        Assert.Equal(0, Logger("start"));
         if (!pumping) { StandIn.SerialPump.Start(() => frmMain.MyMainForm?.serialPort_主机); pumping = true; }
-        Ui.Run(ui =>
+        try
         {
-            if (connect) ui.Press("btn连接主机");
-            body(ui);
-        });
+            Ui.Run(ui =>
+            {
+                if (connect) ui.Press("btn连接主机");
+                body(ui);
+            });
+        }
+        finally { Logger("stop"); }
     }
 
     static void AddSlaves(Ui ui, int count)
@@ -59,6 +68,9 @@ public class LoggerTests
             ui.Wait(2.5);
             Assert.Equal("系统状态: 正常", status.Text);
             Assert.Equal(Color.LightGreen, status.BackColor);
+
+            ui.Press("btn复位并进入BootLoader");
+            Assert.Equal("提示: 此功能暂未完成.", ui.Messages.Last());
 
             ui.Press("btn连接主机");
             Assert.Equal("连接主机", ui.Get<Button>("btn连接主机").Text);
@@ -195,6 +207,18 @@ public class LoggerTests
             Download(ui);
             ui.Press("btn取得主机配置参数到界面_参数设置");
             Assert.Equal("奇校验", Ui.Cell(ui.Form.dgv_系统参数, 2, "dgv_值_系统参数"));
+        });
+    }
+
+    [Fact]
+    public void The_link_drops_after_two_missed_status_answers()
+    {
+        WithLogger(ui =>
+        {
+            Logger("stop");
+            ui.Wait(4);
+            Assert.Equal("Error: 检测到设备已经断开,请检查重新连接.", ui.Messages.Last());
+            Assert.Equal("连接主机", ui.Get<Button>("btn连接主机").Text);
         });
     }
 }
