@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -116,13 +115,6 @@ public class Ui
     {
         var end = DateTime.Now.AddSeconds(seconds);
         while (DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(5); }
-    }
-
-    /// <summary>Calls one of the window's own event handlers, as a click would.</summary>
-    public void Click(string handler)
-    {
-        typeof(frmMain).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-            .Invoke(Form, new object[] { null, EventArgs.Empty });
     }
 
     /// <summary>Clicks a button of the window, bringing its tab pages to the front first.</summary>
