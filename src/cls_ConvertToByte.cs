@@ -361,10 +361,10 @@ namespace 数据记录仪配置工具
                             hex数据字节计数 += 4;
 
                             //追加本设备采集的数据列名称
-                            if (SysConfig.all单个从机[i].all从机参数[j].数据列名称 != "" && SysConfig.all单个从机[i].all从机参数[j].数据列名称.Length > 32)
+                            if (SysConfig.all单个从机[i].all从机参数[j].数据列名称 != "" && Encoding.Default.GetBytes(SysConfig.all单个从机[i].all从机参数[j].数据列名称).Length > 32)
                             {
-                                AppendRichbox_COM("Error ---> 数据列名称长度大于32字符: " + SysConfig.all单个从机[i].all从机参数[j].数据列名称 + 返回当前日期时间() + Environment.NewLine);
-                                MessageBox.Show("数据列名称长度大于32字符:" + SysConfig.all单个从机[i].all从机参数[j].数据列名称, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                AppendRichbox_COM("Error ---> 数据列名称长度大于32字节: " + SysConfig.all单个从机[i].all从机参数[j].数据列名称 + 返回当前日期时间() + Environment.NewLine);
+                                MessageBox.Show("数据列名称长度大于32字节:" + SysConfig.all单个从机[i].all从机参数[j].数据列名称, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 return false;
                             }
                             strList.Add(Ascii2Hex_变化字节(SysConfig.all单个从机[i].all从机参数[j].数据列名称));

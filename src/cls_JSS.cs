@@ -192,8 +192,13 @@ namespace 数据记录仪配置工具
                         配置参数.all单个从机[i].读取设备超时时间 = fmMain.dgv_从机.Rows[i].Cells["dgv_读取设备超时时间"].Value.ToString();
 
                         // Passes the start and end rows as an inclusive range. A null result (any
-                        // cell failure) is stored as is and serialized as null.
+                        // cell failure) stops the save before any file is touched.
                         配置参数.all单个从机[i].all从机参数 = cls_JSS.所有详细参数(配置参数.all单个从机[i].序号所在起始行, 配置参数.all单个从机[i].序号所在终止行, out 配置参数.all单个从机[i].读取数量);
+                        if (配置参数.all单个从机[i].all从机参数 == null)
+                        {
+                            MessageBox.Show("此从机序号:" + 配置参数.all单个从机[i].序号 + "的详细参数含空值,无法存储.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            return (false);
+                        }
                     }
                 }
 

@@ -2468,7 +2468,15 @@ namespace 数据记录仪配置工具
                         {
                             continue;
                         }
-                        serialPort_设置串口.Open();
+                        try
+                        {
+                            serialPort_设置串口.Open();
+                        }
+                        catch (Exception ex)
+                        {
+                            AppendRichbox_COM("Error ---> 扫描主机串口: " + tmp串口名 + "... 失败: " + ex.Message + 返回当前日期时间() + Environment.NewLine);
+                            continue;
+                        }
                         if (检查通讯())
                         {
                             tmp通讯串口 = tmp串口名;

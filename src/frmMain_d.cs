@@ -720,9 +720,8 @@ namespace 数据记录仪配置工具
                     {
                         k = k + 1;
                         lbl格式化中_倒计时.Text = "格式化中... " + (60 - k).ToString() + " 秒";
-                        // The first successful status read is taken as the end of formatting. The
-                        // status values it returns are not checked.
-                        if (cls_SetCOM.取得系统状态(out 取得的系统状态, out sd卡状态))
+                        // Formatting has ended once a status read reports the SD card as normal.
+                        if (cls_SetCOM.取得系统状态(out 取得的系统状态, out sd卡状态) && sd卡状态 == "正常")
                         {
                             break;
                         }

@@ -116,6 +116,10 @@ public class LoggerTests
             ui.Press("btn取得主机配置参数到界面_参数设置");
             Assert.Equal("Success: 取得主机配置参数成功.", ui.Messages.Last());
             Assert.Equal(before, MainWindowTests.Snapshot(ui.Form));
+
+            ui.Form.dgv_从机参数.Rows[2].Cells["dgv_数据列名称_从机参数"].Value = "温度传感器一号通道的测量数据平均值";
+            ui.Press("btn下载当前配置参数到主机_参数设置");
+            Assert.Contains(ui.Messages, m => m.StartsWith("Error: 数据列名称长度大于32字节:"));
         });
     }
 
@@ -182,6 +186,8 @@ public class LoggerTests
             Assert.Equal("Success: 提示: 格式化完成!", ui.Messages.Last());
             Assert.Equal("格式化完成.", ui.Get<Label>("lbl格式化中_倒计时").Text);
             Assert.Contains(ui.Messages, m => m.StartsWith("警告: "));
+            ui.Press("btn获取SD卡信息");
+            Assert.Equal("SD卡状态: 正常", ui.Get<ToolStripStatusLabel>("statusSD卡状态").Text);
         });
     }
 
@@ -194,6 +200,15 @@ public class LoggerTests
             ui.Get<ToolStripMenuItem>("扫描串口ToolStripMenuItem").PerformClick();
             Assert.Equal("通讯串口: /DEV/TTYUSB0", ui.Get<ToolStripStatusLabel>("statust通讯串口").Text);
             Assert.Contains("Name=/DEV/TTYUSB0", System.IO.File.ReadAllText(csInit.CurrentDir + "Set.ini"));
+
+            // A port listed before the logger's that cannot be opened (no /DEV link for it)
+            System.IO.File.Delete(csInit.CurrentDir + "Set.ini");
+            ui.Get<ToolStripStatusLabel>("statust通讯串口").Text = "";
+            Process.Start(new ProcessStartInfo("ln", "-sfn /dev/null /dev/ttyACM7") { UseShellExecute = false }).WaitForExit();
+            try { ui.Get<ToolStripMenuItem>("扫描串口ToolStripMenuItem").PerformClick(); }
+            finally { System.IO.File.Delete("/dev/ttyACM7"); }
+            Assert.Contains("/DEV/TTYACM7", ui.Form.richTextBoxCOM.Text);
+            Assert.Equal("通讯串口: /DEV/TTYUSB0", ui.Get<ToolStripStatusLabel>("statust通讯串口").Text);
         }, connect: false);
     }
 

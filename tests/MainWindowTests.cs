@@ -100,6 +100,13 @@ public class MainWindowTests
             ui.Press("btn保存当前配置参数到文件_参数设置");
             Assert.Contains(ui.Messages, m => m.Contains("不能为空,必须为大于10"));
             Assert.False(File.Exists(file));
+
+            ui.Form.dgv_系统参数.Rows[6].Cells["dgv_值_系统参数"].Value = "5000";
+            ui.Form.dgv_从机参数.Rows[1].Cells["dgv_数据前缀_从机参数"].Value = null;
+            ui.File(file);
+            ui.Press("btn保存当前配置参数到文件_参数设置");
+            Assert.DoesNotContain(ui.Messages, m => m.StartsWith("Success: "));
+            Assert.False(File.Exists(file));
         });
     }
 

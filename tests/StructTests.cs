@@ -31,5 +31,12 @@ public class StructTests
         for (int i = 2; i < 10; i++) Assert.Equal(0, s.SysConfig.AddRegData(1));
         Assert.Equal(-1, s.SysConfig.AddRegData(1));
         Assert.Equal(10u, s.SysConfig.RegRead_Count);
+
+        var empty = new JM34x_Struct();
+        empty.SysConfig.AddRegData(0);
+        empty.SysConfig.AddRegData(2);
+        image = empty.To_Bytes();
+        Assert.Equal(104 + 2 * 48 + 2 * 92, image.Length);
+        Assert.Equal(200u, U32(image, 152 + 44));
     }
 }

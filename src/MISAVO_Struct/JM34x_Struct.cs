@@ -50,7 +50,7 @@ namespace MISAVO_Struct
                 // RegRead_Count headers of 48 bytes, and the 92-byte records of every earlier
                 // block. With two blocks where the first holds 3 values: block 0 is at 104 + 2*48
                 // = 200, block 1 at 200 + 3*92 = 476.
-                SysConfig.RegRead[i].RegData_Offset += SysConfig.RegRead[0].RegData[0].BytesCnt * DataCnt;
+                SysConfig.RegRead[i].RegData_Offset += new RegData_Def().BytesCnt * DataCnt;
                 // This running total must be updated only after the offset is computed, so each
                 // block counts only the records before it.
                 DataCnt += SysConfig.RegRead[i].RegData_Count;

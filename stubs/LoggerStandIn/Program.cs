@@ -64,8 +64,8 @@ static class Program
     {
         switch (cmd)
         {
-            case 0x01:                                 // status: SD state, system state
-                return Formatting ? null : new byte[] { 0, 0, 0, 0 };
+            case 0x01:                                 // status: bytes 2, 3: SD state (03 formatting), system
+                return new byte[] { 0, 0, (byte)(Formatting ? 3 : 0), 0 };
             case 0x04: return Ascii16("JM342");
             case 0x05: return Ascii16("V1.1.1");
             case 0x06:
