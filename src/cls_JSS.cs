@@ -658,6 +658,7 @@ namespace 数据记录仪配置工具
                 // The form is modal, so the success log is written only after the user closes the
                 // preview.
                 fmPreview.ShowDialog();
+                fmPreview.Dispose();
 
                 AppendRichbox_COM("INFO ---> 预览从机: " + 序号 + ",到界面成功." + 返回当前日期时间() + Environment.NewLine);
 
@@ -820,6 +821,7 @@ namespace 数据记录仪配置工具
                 #endregion
 
                 fmPreview.ShowDialog();
+                fmPreview.Dispose();
 
                 AppendRichbox_COM("INFO ---> 预览所有从机到界面成功." + 返回当前日期时间() + Environment.NewLine);
 
@@ -833,11 +835,12 @@ namespace 数据记录仪配置工具
             }
         }
 
+        // One generator for all calls: generators seeded from the clock within one tick would
+        // give neighbouring cells identical numbers.
+        private static Random random = new Random();
+
         public static double GetRandomNumber(double minimum, double maximum, int Len)
         {
-            // A new Random is seeded from the clock on each call. Calls made within one timer tick
-            // get the same seed, so neighbouring cells often show identical numbers.
-            Random random = new Random((int)DateTime.Now.Ticks);
             // Produces a value in [minimum, maximum), e.g. 10 + 0.5 * 90 = 55 for the preview
             // range 10 to 100.
             var a = (random.NextDouble()) * (maximum - minimum) + minimum;

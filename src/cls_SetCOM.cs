@@ -1485,8 +1485,8 @@ namespace 数据记录仪配置工具
                     tmpis_0to23 += 1;
                     tmpAddr += 4;
                 }
-                tmpAddr = tmpAddr + 4;
                 tmp系统配置.结构体偏移地址 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[tmpAddr] + tmp总配置参数[tmpAddr + 1] + tmp总配置参数[tmpAddr + 2] + tmp总配置参数[tmpAddr + 3]);
+                tmpAddr = tmpAddr + 4;
                 //解析各个从机数据
                 if (tmp系统配置.设备数量 != "" && csInit.IsDigital(tmp系统配置.设备数量))
                 {

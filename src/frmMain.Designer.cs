@@ -372,7 +372,7 @@ namespace 数据记录仪配置工具
                             this.dgv_从机参数.Rows.RemoveAt(r);
                         }
                     }
-                    i_修改成功的参数个数 = i_此序号的详细参数个数;
+                    i_修改成功的参数个数 = this.s单个从机.all从机参数.Count;
                 }
                 else
                 {

@@ -294,18 +294,18 @@ namespace 数据记录仪配置工具
             // order in 初始化系统参数.
             if (e.RowIndex == 0 || e.RowIndex == 5 || e.RowIndex == 6)
             {
-                using (Pen p = new Pen(new SolidBrush(dgv_系统参数.GridColor)))
+                using (Pen p = new Pen(dgv_系统参数.GridColor))
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(Color.LightSteelBlue), e.CellBounds);
-                    e.Graphics.DrawLine(new Pen(Color.LightSkyBlue, 1), e.CellBounds.Left, e.CellBounds.Bottom, e.CellBounds.Left, e.CellBounds.Top);
-                    e.Graphics.DrawLine(new Pen(Color.LightSkyBlue, 1), e.CellBounds.Left, e.CellBounds.Bottom, e.CellBounds.Right, e.CellBounds.Bottom);
-                    e.Graphics.DrawLine(new Pen(Color.LightSkyBlue, 1), e.CellBounds.Right, e.CellBounds.Top, e.CellBounds.Right, e.CellBounds.Bottom);
-                    e.Graphics.DrawLine(new Pen(Color.LightSkyBlue, 1), e.CellBounds.Left, e.CellBounds.Top, e.CellBounds.Right, e.CellBounds.Top);
+                    e.Graphics.FillRectangle(Brushes.LightSteelBlue, e.CellBounds);
+                    e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Left, e.CellBounds.Bottom, e.CellBounds.Left, e.CellBounds.Top);
+                    e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Left, e.CellBounds.Bottom, e.CellBounds.Right, e.CellBounds.Bottom);
+                    e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Right, e.CellBounds.Top, e.CellBounds.Right, e.CellBounds.Bottom);
+                    e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Left, e.CellBounds.Top, e.CellBounds.Right, e.CellBounds.Top);
 
                     if (e.Value != null)
                     {
                         e.Graphics.DrawString(e.Value.ToString(), e.CellStyle.Font,
-                                          new SolidBrush(System.Drawing.Color.Black), e.CellBounds.X + 2,
+                                          Brushes.Black, e.CellBounds.X + 2,
                                           e.CellBounds.Y + 5, StringFormat.GenericDefault);
                     }
                 }
@@ -336,9 +336,10 @@ namespace 数据记录仪配置工具
         public void ComboBox_SelectedIndexChanged_系统参数(object sender, EventArgs e)
         {
             ComboBox cmbx = sender as ComboBox;
-            // A Leave handler is attached on every selection change, so it can be attached more
-            // than once. Each one unsubscribes this SelectedIndexChanged handler when the editor
-            // loses focus, because the grid reuses the same editing ComboBox for other cells.
+            // The Leave handler is attached once, however often the selection changes. It
+            // unsubscribes this SelectedIndexChanged handler when the editor loses focus, because
+            // the grid reuses the same editing ComboBox for other cells.
+            cmbx.Leave -= new EventHandler(combox_Leave_系统参数);
             cmbx.Leave += new EventHandler(combox_Leave_系统参数);
             try
             {

@@ -204,7 +204,7 @@ public class LoggerTests
             // A port listed before the logger's that cannot be opened (no /DEV link for it)
             System.IO.File.Delete(csInit.CurrentDir + "Set.ini");
             ui.Get<ToolStripStatusLabel>("statust通讯串口").Text = "";
-            Process.Start(new ProcessStartInfo("ln", "-sfn /dev/null /dev/ttyACM7") { UseShellExecute = false }).WaitForExit();
+            System.IO.File.WriteAllText("/dev/ttyACM7", "");
             try { ui.Get<ToolStripMenuItem>("扫描串口ToolStripMenuItem").PerformClick(); }
             finally { System.IO.File.Delete("/dev/ttyACM7"); }
             Assert.Contains("/DEV/TTYACM7", ui.Form.richTextBoxCOM.Text);

@@ -110,19 +110,29 @@ public class SlaveDialogTests
                 f.dgv_从机参数.Rows[1].Cells["dgv_数据后缀_从机参数"].Value = "V";
             });
             MainWindowTests.AddSlave(ui);
-            DataGridView one = null, all = null;
-            ui.Dialog<frmPreview>(f => { one = f.dgw预览; f.Close(); });
+            // The previews are disposed once closed, so what they show is read while they are open.
+            int oneRows = 0, allRows = 0, allColumns = 0;
+            string[] headers = null, first = null, second = null;
+            ui.Dialog<frmPreview>(f =>
+            {
+                var one = f.dgw预览;
+                oneRows = one.Rows.Count;
+                headers = one.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText).ToArray();
+                first = Column(one, one.Columns[1].Name);
+                second = Column(one, one.Columns[2].Name);
+                f.Close();
+            });
             ui.Form.dgv_从机.Rows[0].Selected = true;
             ui.Get<ToolStripMenuItem>("预览从机ToolStripMenuItem").PerformClick();
-            ui.Dialog<frmPreview>(f => { all = f.dgw预览; f.Close(); });
+            ui.Dialog<frmPreview>(f => { allRows = f.dgw预览.Rows.Count; allColumns = f.dgw预览.Columns.Count; f.Close(); });
             ui.Get<ToolStripMenuItem>("预览全部从机ToolStripMenuItem").PerformClick();
 
-            Assert.Equal(22, one.Rows.Count);
-            Assert.Equal(new[] { "时间", "数据1", "数据2", "数据3" }, one.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
-            Assert.All(Column(one, one.Columns[2].Name), v => Assert.Matches(new Regex(@"^U=\d{2}\.\d{2}V$"), v));
-            Assert.All(Column(one, one.Columns[1].Name), v => Assert.Matches(new Regex(@"^\d{2,3}$"), v));
-            Assert.Equal(22, all.Rows.Count);
-            Assert.Equal(7, all.Columns.Count);
+            Assert.Equal(22, oneRows);
+            Assert.Equal(new[] { "时间", "数据1", "数据2", "数据3" }, headers);
+            Assert.All(second, v => Assert.Matches(new Regex(@"^U=\d{2}\.\d{2}V$"), v));
+            Assert.All(first, v => Assert.Matches(new Regex(@"^\d{2,3}$"), v));
+            Assert.Equal(22, allRows);
+            Assert.Equal(7, allColumns);
         });
     }
 }
