@@ -201,7 +201,7 @@ public class LoggerTests
             Assert.Equal("通讯串口: /DEV/TTYUSB0", ui.Get<ToolStripStatusLabel>("statust通讯串口").Text);
             Assert.Contains("Name=/DEV/TTYUSB0", System.IO.File.ReadAllText(csInit.CurrentDir + "Set.ini"));
 
-            // A port listed before the logger's that cannot be opened (no /DEV link for it)
+            // A port that cannot be opened (no upper-cased /DEV path), listed first as the newest /dev entry
             System.IO.File.Delete(csInit.CurrentDir + "Set.ini");
             ui.Get<ToolStripStatusLabel>("statust通讯串口").Text = "";
             System.IO.File.WriteAllText("/dev/ttyACM7", "");
