@@ -229,7 +229,7 @@ namespace 数据记录仪配置工具
                 List<单个从机详细参数> 多个从机详细参数 = new List<单个从机详细参数>();
                 多个从机详细参数.Clear();
 
-                DataGridView dgv_对象数组 = (fmMain.dgv_从机参数);
+                DataGridView dgv_从机参数 = (fmMain.dgv_从机参数);
 
                 // The end row is inclusive: rows 4 to 6 give 3 entries.
                 int 行数 = 中止行 - 起始行 + 1;
@@ -242,21 +242,21 @@ namespace 数据记录仪配置工具
                     // Every row in the range is kept, including spacer rows whose type is empty or
                     // "---", so saved column order matches the grid.
                     多个从机详细参数.Add(new 单个从机详细参数(
-                        dgv_对象数组.Rows[LineNumber].Cells["dgv_起始地址_从机参数"].Value.ToString().Trim(),
-                        dgv_对象数组.Rows[LineNumber].Cells["dgv_数据类型_从机参数"].Value.ToString().Trim(),
-                        dgv_对象数组.Rows[LineNumber].Cells["dgv_数据列名称_从机参数"].Value.ToString().Trim(),
-                        dgv_对象数组.Rows[LineNumber].Cells["dgv_数据大小端_从机参数"].Value.ToString().Trim(),
-                        dgv_对象数组.Rows[LineNumber].Cells["dgv_高低字节交换_从机参数"].Value.ToString().Trim(),
-                        dgv_对象数组.Rows[LineNumber].Cells["dgv_记录格式_从机参数"].Value.ToString().Trim(),
-                        dgv_对象数组.Rows[LineNumber].Cells["dgv_小数位数_从机参数"].Value.ToString().Trim(),
-                        dgv_对象数组.Rows[LineNumber].Cells["dgv_数据格式化宽度_从机参数"].Value.ToString().Trim(),
-                        dgv_对象数组.Rows[LineNumber].Cells["dgv_数据前缀_从机参数"].Value.ToString().Trim(),
-                        dgv_对象数组.Rows[LineNumber].Cells["dgv_数据后缀_从机参数"].Value.ToString().Trim()));
+                        dgv_从机参数.Rows[LineNumber].Cells["dgv_起始地址_从机参数"].Value.ToString().Trim(),
+                        dgv_从机参数.Rows[LineNumber].Cells["dgv_数据类型_从机参数"].Value.ToString().Trim(),
+                        dgv_从机参数.Rows[LineNumber].Cells["dgv_数据列名称_从机参数"].Value.ToString().Trim(),
+                        dgv_从机参数.Rows[LineNumber].Cells["dgv_数据大小端_从机参数"].Value.ToString().Trim(),
+                        dgv_从机参数.Rows[LineNumber].Cells["dgv_高低字节交换_从机参数"].Value.ToString().Trim(),
+                        dgv_从机参数.Rows[LineNumber].Cells["dgv_记录格式_从机参数"].Value.ToString().Trim(),
+                        dgv_从机参数.Rows[LineNumber].Cells["dgv_小数位数_从机参数"].Value.ToString().Trim(),
+                        dgv_从机参数.Rows[LineNumber].Cells["dgv_数据格式化宽度_从机参数"].Value.ToString().Trim(),
+                        dgv_从机参数.Rows[LineNumber].Cells["dgv_数据前缀_从机参数"].Value.ToString().Trim(),
+                        dgv_从机参数.Rows[LineNumber].Cells["dgv_数据后缀_从机参数"].Value.ToString().Trim()));
 
                     // Only rows with a real data type are counted in 三级结构体的数量, so the count can be
                     // smaller than the list length. The null check comes after the ToString calls
                     // above, so a null cell has already thrown.
-                    if (dgv_对象数组.Rows[LineNumber].Cells["dgv_数据类型_从机参数"].Value != null && dgv_对象数组.Rows[LineNumber].Cells["dgv_数据类型_从机参数"].Value.ToString().Trim() != "" && dgv_对象数组.Rows[LineNumber].Cells["dgv_数据类型_从机参数"].Value.ToString().Trim() != "---")
+                    if (dgv_从机参数.Rows[LineNumber].Cells["dgv_数据类型_从机参数"].Value != null && dgv_从机参数.Rows[LineNumber].Cells["dgv_数据类型_从机参数"].Value.ToString().Trim() != "" && dgv_从机参数.Rows[LineNumber].Cells["dgv_数据类型_从机参数"].Value.ToString().Trim() != "---")
                     {
                         i++;
                     }
@@ -576,8 +576,8 @@ namespace 数据记录仪配置工具
                 StringBuilder sb数据列名称 = new StringBuilder();
                 sb数据列名称.Clear();
                 // The end row is inclusive, so a block from row 2 to row 2 gives one register row.
-                int a = 序号所在终止行 - 序号所在起始行 + 1;
-                for (int j = 0; j < a; j++)
+                int 行数 = 序号所在终止行 - 序号所在起始行 + 1;
+                for (int j = 0; j < 行数; j++)
                 {
                     if (fmMain.dgv_从机参数.Rows[序号所在起始行+j].Cells["dgv_数据列名称_从机参数"].Value.ToString().Trim() != "" && fmMain.dgv_从机参数.Rows[序号所在起始行 + j].Cells["dgv_数据列名称_从机参数"].Value.ToString().Trim() != "---")
                     {
@@ -630,13 +630,13 @@ namespace 数据记录仪配置工具
                     // Column 0, the time column, keeps its fixed width of 170.
                     for (int Index_Col = 1; Index_Col < fmPreview.dgw预览.Columns.Count; Index_Col++)
                     {
-                        byte[] temp = System.Text.Encoding.Default.GetBytes(fmPreview.dgw预览.Columns[Index_Col].HeaderText);
+                        byte[] 表头字节 = System.Text.Encoding.Default.GetBytes(fmPreview.dgw预览.Columns[Index_Col].HeaderText);
                         // Width is 8 pixels per ANSI byte of the header, applied only above 100;
                         // e.g. a 4-character Chinese header takes 8 bytes, which gives 64 and
                         // keeps the default, while 16 bytes gives 128.
-                        if ((temp.Length * 8) > 100)
+                        if ((表头字节.Length * 8) > 100)
                         {
-                            fmPreview.dgw预览.Columns[Index_Col].Width = (temp.Length * 8);
+                            fmPreview.dgw预览.Columns[Index_Col].Width = (表头字节.Length * 8);
                         }
                     }
                 }
@@ -743,9 +743,9 @@ namespace 数据记录仪配置工具
                         return (false);
                     }
 
-                    int a = n中止行 - n起始行 + 1;
+                    int 行数 = n中止行 - n起始行 + 1;
 
-                    for (int j = 0; j < a; j++)
+                    for (int j = 0; j < 行数; j++)
                     {
                         if (fmMain.dgv_从机参数.Rows[n起始行 + j].Cells["dgv_数据列名称_从机参数"].Value.ToString().Trim() != "" && fmMain.dgv_从机参数.Rows[n起始行 + j].Cells["dgv_数据列名称_从机参数"].Value.ToString().Trim() != "---")
                         {
@@ -798,10 +798,10 @@ namespace 数据记录仪配置工具
                 {
                     for (int Index_Col = 1; Index_Col < fmPreview.dgw预览.Columns.Count; Index_Col++)
                     {
-                        byte[] temp = System.Text.Encoding.Default.GetBytes(fmPreview.dgw预览.Columns[Index_Col].HeaderText);
-                        if ((temp.Length * 8) > 100)
+                        byte[] 表头字节 = System.Text.Encoding.Default.GetBytes(fmPreview.dgw预览.Columns[Index_Col].HeaderText);
+                        if ((表头字节.Length * 8) > 100)
                         {
-                            fmPreview.dgw预览.Columns[Index_Col].Width = (temp.Length * 8);
+                            fmPreview.dgw预览.Columns[Index_Col].Width = (表头字节.Length * 8);
                         }
                     }
                 }

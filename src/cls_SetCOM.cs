@@ -1367,10 +1367,10 @@ namespace 数据记录仪配置工具
                 string[] tmp总配置参数 = tmpDUT返回配置.Trim().Split(new char[] { (char)(0x20) }, StringSplitOptions.RemoveEmptyEntries);
                 系统参数 tmp系统配置 = new 系统参数();      //先清空参数
                 cls_JSS.清空参数变量(ref tmp系统配置);
-                int tmpis_0to23 = 0, tmpAddr = 0;          //地址偏移
+                int tmp字段序号 = 0, tmpAddr = 0;          //地址偏移
                 for (int i = 0; i < 100; i += 4)
                 {
-                    switch (tmpis_0to23)  //前面24个字节是参数
+                    switch (tmp字段序号)  //前面24个字节是参数
                     {
                         case 0:
                             tmp系统配置.Keep1 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
@@ -1482,7 +1482,7 @@ namespace 数据记录仪配置工具
                             tmp系统配置.设备数量 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                     }
-                    tmpis_0to23 += 1;
+                    tmp字段序号 += 1;
                     tmpAddr += 4;
                 }
                 tmp系统配置.结构体偏移地址 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[tmpAddr] + tmp总配置参数[tmpAddr + 1] + tmp总配置参数[tmpAddr + 2] + tmp总配置参数[tmpAddr + 3]);
@@ -1935,16 +1935,16 @@ namespace 数据记录仪配置工具
             {
                 List<string> tmplist返回结果 = new List<string>();
                 tmplist返回结果.Clear();
-                int tmp配置数据大小 = 0;
+                int tmp读取次数 = 0;
                 uint tmp总配置文件大小 = 0;
                 String s总配置文件大小 = "";
                 do
                 {
                     #region 取得配置信息大小(依次往主机存储数据的片外FLASH发送读取配置信息指令,直至返回读取完成)
-                    if (tmp配置数据大小 == 0)
+                    if (tmp读取次数 == 0)
                     {
                         //头文件
-                        string tmp地址偏移 = ((int)(tmp配置数据大小 * 1024)).ToString("X").PadLeft(8, '0');            //地址偏移
+                        string tmp地址偏移 = ((int)(tmp读取次数 * 1024)).ToString("X").PadLeft(8, '0');            //地址偏移
                         string tmp地址偏移_ = tmp地址偏移.Substring(0, 2) + " " +
                                             tmp地址偏移.Substring(2, 2) + " " +
                                             tmp地址偏移.Substring(4, 2) + " " +
@@ -1955,11 +1955,11 @@ namespace 数据记录仪配置工具
                         string tmp_CRC16 = cls_CRC16.Get_CRC16_string(tmp头文件);
                         //发送文件
                         string tmp数据 = tmp头文件 + tmp_CRC16;
-                        tmp配置数据大小 += 1;
+                        tmp读取次数 += 1;
                         string tmp返回结果 = "";
                         if (!发送读取配置信息指令到主机(tmp数据, out tmp返回结果, out s总配置文件大小))
                         {
-                            AppendRichbox_COM("Error ---> 发送读取配置信息指令到主机失败,次数: " + tmp配置数据大小.ToString() + 返回当前日期时间() + Environment.NewLine);
+                            AppendRichbox_COM("Error ---> 发送读取配置信息指令到主机失败,次数: " + tmp读取次数.ToString() + 返回当前日期时间() + Environment.NewLine);
                             return false;
                         }
                         tmplist返回结果.Add(tmp返回结果);
@@ -1969,12 +1969,12 @@ namespace 数据记录仪配置工具
                     else
                     {
                         //分段处理
-                        uint tmp整数写入次数 = tmp总配置文件大小 / 1024; //整数部分
-                        uint tmp余数写入次数 = tmp总配置文件大小 % 1024; //余数部分
-                        for (int i = 1; i < tmp整数写入次数; i++)
+                        uint tmp整数读取次数 = tmp总配置文件大小 / 1024; //整数部分
+                        uint tmp余数读取次数 = tmp总配置文件大小 % 1024; //余数部分
+                        for (int i = 1; i < tmp整数读取次数; i++)
                         {
                             //头文件
-                            string tmp地址偏移 = ((int)(tmp配置数据大小 * 1024)).ToString("X").PadLeft(8, '0');            //地址偏移
+                            string tmp地址偏移 = ((int)(tmp读取次数 * 1024)).ToString("X").PadLeft(8, '0');            //地址偏移
                             string tmp地址偏移_ = tmp地址偏移.Substring(0, 2) + " " +
                                                 tmp地址偏移.Substring(2, 2) + " " +
                                                 tmp地址偏移.Substring(4, 2) + " " +
@@ -1986,19 +1986,19 @@ namespace 数据记录仪配置工具
                             //发送文件
                             string tmp数据 = tmp头文件 + tmp_CRC16;
                             string tmp返回结果 = "";
-                            tmp配置数据大小 += 1;
+                            tmp读取次数 += 1;
                             if (!发送读取配置信息指令到主机(tmp数据, out tmp返回结果, out s总配置文件大小))
                             {
-                                AppendRichbox_COM("Error ---> 发送读取配置信息指令到主机失败,次数: " + tmp配置数据大小.ToString() + 返回当前日期时间() + Environment.NewLine);
+                                AppendRichbox_COM("Error ---> 发送读取配置信息指令到主机失败,次数: " + tmp读取次数.ToString() + 返回当前日期时间() + Environment.NewLine);
                                 return false;
                             }
-                            AppendRichbox_COM("Info ---> 读取中: " + tmp配置数据大小.ToString() + 返回当前日期时间() + Environment.NewLine);
+                            AppendRichbox_COM("Info ---> 读取中: " + tmp读取次数.ToString() + 返回当前日期时间() + Environment.NewLine);
                             tmplist返回结果.Add(tmp返回结果);
                         }
-                        if (tmp余数写入次数 > 0)
+                        if (tmp余数读取次数 > 0)
                         {
                             //头文件
-                            string tmp地址偏移 = ((int)(tmp配置数据大小 * 1024)).ToString("X").PadLeft(8, '0');       //地址偏移
+                            string tmp地址偏移 = ((int)(tmp读取次数 * 1024)).ToString("X").PadLeft(8, '0');       //地址偏移
                             string tmp地址偏移_ = tmp地址偏移.Substring(0, 2) + " " +
                                                 tmp地址偏移.Substring(2, 2) + " " +
                                                 tmp地址偏移.Substring(4, 2) + " " +
@@ -2009,11 +2009,11 @@ namespace 数据记录仪配置工具
                             string tmp_CRC16 = cls_CRC16.Get_CRC16_string(tmp头文件);
                             //发送文件
                             string tmp数据 = tmp头文件 + tmp_CRC16;
-                            tmp配置数据大小 += 1;
+                            tmp读取次数 += 1;
                             string tmp返回结果 = "";
                             if (!发送读取配置信息指令到主机(tmp数据, out tmp返回结果, out s总配置文件大小))
                             {
-                                AppendRichbox_COM("Error ---> 发送读取配置信息指令到主机失败,次数: " + tmp配置数据大小.ToString() + 返回当前日期时间() + Environment.NewLine);
+                                AppendRichbox_COM("Error ---> 发送读取配置信息指令到主机失败,次数: " + tmp读取次数.ToString() + 返回当前日期时间() + Environment.NewLine);
                                 return false;
                             }
                             tmplist返回结果.Add(tmp返回结果);
@@ -2138,10 +2138,10 @@ namespace 数据记录仪配置工具
                 string[] tmp总配置参数 = tmpDUT返回配置.Trim().Split(new char[] { (char)(0x20) }, StringSplitOptions.RemoveEmptyEntries);
                 系统参数 tmp系统配置 = new 系统参数();      //先清空参数
                 cls_JSS.清空参数变量(ref tmp系统配置);
-                int tmpis_0to23 = 0, tmpAddr = 0;          //地址偏移
+                int tmp字段序号 = 0, tmpAddr = 0;          //地址偏移
                 for (int i = 0; i < 100; i += 4)
                 {
-                    switch (tmpis_0to23)  //前面24个字节是参数
+                    switch (tmp字段序号)  //前面24个字节是参数
                     {
                         case 0:
                             tmp系统配置.Keep1 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
@@ -2253,7 +2253,7 @@ namespace 数据记录仪配置工具
                             tmp系统配置.设备数量 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                     }
-                    tmpis_0to23 += 1;
+                    tmp字段序号 += 1;
                     tmpAddr += 4;
                 }
                 tmp系统配置.结构体偏移地址 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[tmpAddr] + tmp总配置参数[tmpAddr + 1] + tmp总配置参数[tmpAddr + 2] + tmp总配置参数[tmpAddr + 3]);
@@ -2355,8 +2355,8 @@ namespace 数据记录仪配置工具
                             string tmp小数位数 = tmplist详细参数_预览产生随机数用[j].小数位数;
                             if (tmp小数位数 != "")
                             {
-                                string str123456 = "#0." + "".PadRight(int.Parse(tmp小数位数), '0');
-                                fmMain.dgw预览.Rows[i].Cells[j].Value = (tmplist详细参数_预览产生随机数用[j].数据前缀 + cls_JSS.GetRandomNumber(10, 100, int.Parse(tmp小数位数)).ToString(str123456) + tmplist详细参数_预览产生随机数用[j].数据后缀);
+                                string 格式化类型 = "#0." + "".PadRight(int.Parse(tmp小数位数), '0');
+                                fmMain.dgw预览.Rows[i].Cells[j].Value = (tmplist详细参数_预览产生随机数用[j].数据前缀 + cls_JSS.GetRandomNumber(10, 100, int.Parse(tmp小数位数)).ToString(格式化类型) + tmplist详细参数_预览产生随机数用[j].数据后缀);
                             }
                             else
                             {

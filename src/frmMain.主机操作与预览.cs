@@ -56,81 +56,81 @@ namespace 数据记录仪配置工具
                     return;
                 }
 
-                系统参数 would_api_down = new 系统参数();
-                cls_JSS.清空参数变量(ref would_api_down);
-                would_api_down.Keep1 = ""; would_api_down.Keep2 = ""; would_api_down.Keep3 = ""; would_api_down.Keep4 = "";
-                would_api_down.Keep5 = "";
+                系统参数 all系统参数 = new 系统参数();
+                cls_JSS.清空参数变量(ref all系统参数);
+                all系统参数.Keep1 = ""; all系统参数.Keep2 = ""; all系统参数.Keep3 = ""; all系统参数.Keep4 = "";
+                all系统参数.Keep5 = "";
 
                 // 填充配置信息
-                would_api_down.波特率 = this.dgv_系统参数.Rows[0].Cells["dgv_值_系统参数"].Value.ToString();
-                would_api_down.停止位 = this.dgv_系统参数.Rows[1].Cells["dgv_值_系统参数"].Value.ToString();
-                would_api_down.校验方式 = this.dgv_系统参数.Rows[2].Cells["dgv_值_系统参数"].Value.ToString();
-                would_api_down.文件格式 = this.dgv_系统参数.Rows[3].Cells["dgv_值_系统参数"].Value.ToString();
+                all系统参数.波特率 = this.dgv_系统参数.Rows[0].Cells["dgv_值_系统参数"].Value.ToString();
+                all系统参数.停止位 = this.dgv_系统参数.Rows[1].Cells["dgv_值_系统参数"].Value.ToString();
+                all系统参数.校验方式 = this.dgv_系统参数.Rows[2].Cells["dgv_值_系统参数"].Value.ToString();
+                all系统参数.文件格式 = this.dgv_系统参数.Rows[3].Cells["dgv_值_系统参数"].Value.ToString();
                 // The file creation mode is sent as "0" for the daily-at-midnight choice and for
                 // any value that is not numeric; only a numeric cell value is sent as it stands.
                 if (this.dgv_系统参数.Rows[4].Cells["dgv_值_系统参数"].Value.ToString() == "每天0点自动新建文件")
                 {
-                    would_api_down.文件新建方式 = "0";
+                    all系统参数.文件新建方式 = "0";
                 }
                 else if (csInit.IsDigital(this.dgv_系统参数.Rows[4].Cells["dgv_值_系统参数"].Value.ToString()))
                 {
-                    would_api_down.文件新建方式 = this.dgv_系统参数.Rows[4].Cells["dgv_值_系统参数"].Value.ToString();
+                    all系统参数.文件新建方式 = this.dgv_系统参数.Rows[4].Cells["dgv_值_系统参数"].Value.ToString();
                 }
                 else
                 {
-                    would_api_down.文件新建方式 = "0";
+                    all系统参数.文件新建方式 = "0";
                 }
-                would_api_down.文件名的前缀 = this.dgv_系统参数.Rows[5].Cells["dgv_值_系统参数"].Value.ToString();
-                would_api_down.记录频率间隔_ms = this.dgv_系统参数.Rows[6].Cells["dgv_值_系统参数"].Value.ToString();
-                would_api_down.是否使能蜂鸣器 = this.dgv_系统参数.Rows[7].Cells["dgv_值_系统参数"].Value.ToString();
-                would_api_down.配置信息版本号 = this.dgv_系统参数.Rows[8].Cells["dgv_值_系统参数"].Value.ToString();
+                all系统参数.文件名的前缀 = this.dgv_系统参数.Rows[5].Cells["dgv_值_系统参数"].Value.ToString();
+                all系统参数.记录频率间隔_ms = this.dgv_系统参数.Rows[6].Cells["dgv_值_系统参数"].Value.ToString();
+                all系统参数.是否使能蜂鸣器 = this.dgv_系统参数.Rows[7].Cells["dgv_值_系统参数"].Value.ToString();
+                all系统参数.配置信息版本号 = this.dgv_系统参数.Rows[8].Cells["dgv_值_系统参数"].Value.ToString();
                 // The device count sent is the number of rows in dgv_从机, so each slave row must
                 // produce exactly one entry in all单个从机 below.
-                would_api_down.设备数量 = this.dgv_从机.Rows.Count.ToString();
+                all系统参数.设备数量 = this.dgv_从机.Rows.Count.ToString();
                 if (this.dgv_从机.Rows.Count > 0)
                 {
                     for (int ik = 0; ik < this.dgv_从机.Rows.Count; ik++)
                     {
-                        would_api_down.all单个从机.Add(new 从机参数());
+                        all系统参数.all单个从机.Add(new 从机参数());
                         
-                        would_api_down.all单个从机[ik].是否取消 = false;
-                        would_api_down.all单个从机[ik].序号 = this.dgv_从机.Rows[ik].Cells["dgv_序号"].Value.ToString();
+                        all系统参数.all单个从机[ik].是否取消 = false;
+                        all系统参数.all单个从机[ik].序号 = this.dgv_从机.Rows[ik].Cells["dgv_序号"].Value.ToString();
                         // Every slave number must resolve to an existing start and end row in the
                         // detail parameters. If the lookup fails, or it finds nothing, or either
                         // row is negative, the whole download stops and nothing is written to the
                         // host.
-                        if (!取得序号的起始中止行(would_api_down.all单个从机[ik].序号, out would_api_down.all单个从机[ik].序号是否存在, out would_api_down.all单个从机[ik].序号所在起始行, out would_api_down.all单个从机[ik].序号所在终止行))
+                        if (!取得序号的起始中止行(all系统参数.all单个从机[ik].序号, out all系统参数.all单个从机[ik].序号是否存在, out all系统参数.all单个从机[ik].序号所在起始行, out all系统参数.all单个从机[ik].序号所在终止行))
                         {
                             btn下载当前配置参数到主机_参数设置.Enabled = true;
                             b互斥 = false;
                             return;
                         }
-                        if (!would_api_down.all单个从机[ik].序号是否存在 || would_api_down.all单个从机[ik].序号所在起始行 < 0 || would_api_down.all单个从机[ik].序号所在终止行 < 0)
+                        if (!all系统参数.all单个从机[ik].序号是否存在 || all系统参数.all单个从机[ik].序号所在起始行 < 0 || all系统参数.all单个从机[ik].序号所在终止行 < 0)
                         {
-                            MessageBox.Show("此从机序号:" + would_api_down.all单个从机[ik].序号 + "的详细参数不存在或起始中止行数小于0." + Environment.NewLine + "详细参数是否存在: " + (would_api_down.all单个从机[ik].序号是否存在 ? "存在" : "不存在") + Environment.NewLine + "序号所在起始行: " + would_api_down.all单个从机[ik].序号所在起始行.ToString() + Environment.NewLine + "序号所在终止行: " + would_api_down.all单个从机[ik].序号所在终止行.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            MessageBox.Show("此从机序号:" + all系统参数.all单个从机[ik].序号 + "的详细参数不存在或起始中止行数小于0." + Environment.NewLine + "详细参数是否存在: " + (all系统参数.all单个从机[ik].序号是否存在 ? "存在" : "不存在") + Environment.NewLine + "序号所在起始行: " + all系统参数.all单个从机[ik].序号所在起始行.ToString() + Environment.NewLine + "序号所在终止行: " + all系统参数.all单个从机[ik].序号所在终止行.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             btn下载当前配置参数到主机_参数设置.Enabled = true;
                             b互斥 = false;
                             return;
                         }
-                        would_api_down.all单个从机[ik].Keep1 = "";
-                        would_api_down.all单个从机[ik].Keep2 = "";
-                        would_api_down.all单个从机[ik].Keep3 = "";
-                        would_api_down.all单个从机[ik].Keep4 = "";
-                        would_api_down.all单个从机[ik].Keep5 = "";
-                        would_api_down.all单个从机[ik].从机地址 = this.dgv_从机.Rows[ik].Cells["dgv_从机地址"].Value.ToString();
-                        would_api_down.all单个从机[ik].功能码 = this.dgv_从机.Rows[ik].Cells["dgv_功能码"].Value.ToString();
-                        would_api_down.all单个从机[ik].起始地址 = this.dgv_从机.Rows[ik].Cells["dgv_起始地址"].Value.ToString();
-                        would_api_down.all单个从机[ik].寄存器数量 = this.dgv_从机.Rows[ik].Cells["dgv_寄存器数量"].Value.ToString();
-                        would_api_down.all单个从机[ik].读取设备超时时间 = this.dgv_从机.Rows[ik].Cells["dgv_读取设备超时时间"].Value.ToString();
+                        all系统参数.all单个从机[ik].Keep1 = "";
+                        all系统参数.all单个从机[ik].Keep2 = "";
+                        all系统参数.all单个从机[ik].Keep3 = "";
+                        all系统参数.all单个从机[ik].Keep4 = "";
+                        all系统参数.all单个从机[ik].Keep5 = "";
+                        all系统参数.all单个从机[ik].从机地址 = this.dgv_从机.Rows[ik].Cells["dgv_从机地址"].Value.ToString();
+                        all系统参数.all单个从机[ik].功能码 = this.dgv_从机.Rows[ik].Cells["dgv_功能码"].Value.ToString();
+                        all系统参数.all单个从机[ik].起始地址 = this.dgv_从机.Rows[ik].Cells["dgv_起始地址"].Value.ToString();
+                        all系统参数.all单个从机[ik].寄存器数量 = this.dgv_从机.Rows[ik].Cells["dgv_寄存器数量"].Value.ToString();
+                        all系统参数.all单个从机[ik].读取设备超时时间 = this.dgv_从机.Rows[ik].Cells["dgv_读取设备超时时间"].Value.ToString();
                         // The detail parameters come from the range of rows found for this slave
                         // number, and the count read is stored in 读取数量.
-                        would_api_down.all单个从机[ik].all从机参数 = cls_JSS.所有详细参数(would_api_down.all单个从机[ik].序号所在起始行, would_api_down.all单个从机[ik].序号所在终止行, out would_api_down.all单个从机[ik].读取数量);
+                        all系统参数.all单个从机[ik].all从机参数 = cls_JSS.所有详细参数(all系统参数.all单个从机[ik].序号所在起始行, all系统参数.all单个从机[ik].序号所在终止行, out all系统参数.all单个从机[ik].读取数量);
                     }
                 }
 
                 // The write to the host happens only after every slave has been validated, so a
                 // bad slave never produces a partial write.
-                if (!cls_SetCOM.写入配置信息到主机(ref would_api_down))
+                if (!cls_SetCOM.写入配置信息到主机(ref all系统参数))
                 {
                     btn下载当前配置参数到主机_参数设置.Enabled = true; 
                     this.AppendRichbox_COM("Error ---> 写入当前配置信息到主机失败,请检查设备接线或上电是否正常!" + Environment.NewLine);
@@ -197,12 +197,12 @@ namespace 数据记录仪配置工具
                         // encoding, at 8 pixels per byte, so a two-byte CJK character gets twice
                         // the room of an ASCII one. Example: a header of 10 bytes gives 80, which
                         // stays at the current width; 20 bytes gives 160, which widens the column.
-                        byte[] aa = Encoding.Default.GetBytes(dgw预览.Columns[ik].HeaderText);
+                        byte[] 表头字节 = Encoding.Default.GetBytes(dgw预览.Columns[ik].HeaderText);
                         // Columns are only ever widened here, never narrowed; a header of 12 bytes
                         // or fewer (96 pixels) leaves the width untouched.
-                        if (aa.Length * 8 > 100)
+                        if (表头字节.Length * 8 > 100)
                         {
-                            dgw预览.Columns[ik].Width = aa.Length * 8; //解决显示不全的bug
+                            dgw预览.Columns[ik].Width = 表头字节.Length * 8; //解决显示不全的bug
                         }
                     }
                 }

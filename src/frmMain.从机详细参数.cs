@@ -509,10 +509,10 @@ namespace 数据记录仪配置工具
         {
             try
             {
-                string[] aa = new string[] { "1", "2", "3", "4", "5", "6", "7", "8", "9", "10" };
+                string[] 所有序号 = new string[] { "1", "2", "3", "4", "5", "6", "7", "8", "9", "10" };
                 List<string> 可用序号参数 = new List<string>();
                 可用序号参数.Clear();
-                可用序号参数.AddRange(aa);
+                可用序号参数.AddRange(所有序号);
                 for (int i = 0; i < this.dgv_从机.Rows.Count; i++)
                 {
                     string s已经存在的序号名 = this.dgv_从机.Rows[i].Cells["dgv_序号"].Value.ToString().Trim();

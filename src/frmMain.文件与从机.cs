@@ -126,16 +126,16 @@ namespace 数据记录仪配置工具
             try
             {
                 btn载入配置参数文件并预览_下载配置参数.Enabled = false;
-                using (OpenFileDialog OpenFileAccessFile = new OpenFileDialog())
+                using (OpenFileDialog openFileDialog = new OpenFileDialog())
                 {
-                    OpenFileAccessFile.Multiselect = false;
-                    OpenFileAccessFile.Title = "请选择配置文件";
-                    OpenFileAccessFile.Filter = "配置文件文件(*.jm342dat)|*.jm342dat";
-                    OpenFileAccessFile.InitialDirectory = csInit.CurrentDir + "Model";
-                    if (OpenFileAccessFile.ShowDialog() == DialogResult.OK)
+                    openFileDialog.Multiselect = false;
+                    openFileDialog.Title = "请选择配置文件";
+                    openFileDialog.Filter = "配置文件文件(*.jm342dat)|*.jm342dat";
+                    openFileDialog.InitialDirectory = csInit.CurrentDir + "Model";
+                    if (openFileDialog.ShowDialog() == DialogResult.OK)
                     {
                         //预览内容
-                        string FileName = OpenFileAccessFile.FileName;
+                        string FileName = openFileDialog.FileName;
                         // The "show all" box and boxes 1 to 10 are checked before the preview is
                         // filled. This makes the loaded file appear unfiltered.
                         chk显示全部.Checked = true;
@@ -164,16 +164,16 @@ namespace 数据记录仪配置工具
                                 // gives 120 pixels. Headers of 12 bytes or fewer give 96 or less
                                 // and keep their current width, because only widths above 100 are
                                 // applied.
-                                byte[] My = System.Text.Encoding.Default.GetBytes(dgw预览.Columns[i].HeaderText);
-                                if (My.Length * 8 > 100)
+                                byte[] 表头字节 = System.Text.Encoding.Default.GetBytes(dgw预览.Columns[i].HeaderText);
+                                if (表头字节.Length * 8 > 100)
                                 {
-                                    dgw预览.Columns[i].Width = My.Length * 8;
+                                    dgw预览.Columns[i].Width = 表头字节.Length * 8;
                                 }
                             }
 
                             //保存参数文件路径
                             txt配置参数文件路径_主机操作.Text = FileName;
-                            this.AppendRichbox_COM("INFO ---> 载入预览的配置文件名为: " + System.IO.Path.GetFileName(OpenFileAccessFile.FileName) + Environment.NewLine);
+                            this.AppendRichbox_COM("INFO ---> 载入预览的配置文件名为: " + System.IO.Path.GetFileName(openFileDialog.FileName) + Environment.NewLine);
                         }
                         else
                         {
@@ -242,15 +242,15 @@ namespace 数据记录仪配置工具
             try
             {
                 btn载入配置参数文件到界面_参数设置.Enabled = false;
-                using (OpenFileDialog OpenFileAccessFile = new OpenFileDialog())
+                using (OpenFileDialog openFileDialog = new OpenFileDialog())
                 {
-                    OpenFileAccessFile.Multiselect = false;
-                    OpenFileAccessFile.Title = "请选择配置文件";
-                    OpenFileAccessFile.Filter = "配置文件文件(*.jm342dat)|*.jm342dat";
-                    OpenFileAccessFile.InitialDirectory = csInit.CurrentDir + "Model";
-                    if (OpenFileAccessFile.ShowDialog() == DialogResult.OK)
+                    openFileDialog.Multiselect = false;
+                    openFileDialog.Title = "请选择配置文件";
+                    openFileDialog.Filter = "配置文件文件(*.jm342dat)|*.jm342dat";
+                    openFileDialog.InitialDirectory = csInit.CurrentDir + "Model";
+                    if (openFileDialog.ShowDialog() == DialogResult.OK)
                     {
-                        if (cls_JSS.读取参数文件到界面(OpenFileAccessFile.FileName))
+                        if (cls_JSS.读取参数文件到界面(openFileDialog.FileName))
                         {
                             dgv_从机参数.ClearSelection();
                             dgv_从机.ClearSelection();
@@ -261,7 +261,7 @@ namespace 数据记录仪配置工具
                             {
                                 dgv_从机参数.Rows[i].DefaultCellStyle.BackColor = System.Drawing.SystemColors.Window;
                             }
-                            this.AppendRichbox_COM("INFO ---> 载入的配置文件名为: " + System.IO.Path.GetFileName(OpenFileAccessFile.FileName) + Environment.NewLine);
+                            this.AppendRichbox_COM("INFO ---> 载入的配置文件名为: " + System.IO.Path.GetFileName(openFileDialog.FileName) + Environment.NewLine);
                         }
                     }
                 }
@@ -396,66 +396,66 @@ namespace 数据记录仪配置工具
                     }
                 }
 
-                frmConfig FormData = new frmConfig();
-                FormData.StartPosition = FormStartPosition.Manual;
-                FormData.fmMain = this;
+                frmConfig fmConfig = new frmConfig();
+                fmConfig.StartPosition = FormStartPosition.Manual;
+                fmConfig.fmMain = this;
                 //窗体标题
-                FormData.Text = "新增从机 ---> 序号: " + s单个从机.序号;
+                fmConfig.Text = "新增从机 ---> 序号: " + s单个从机.序号;
 
                 //从机地址
-                FormData.cmb从机地址.Text = s单个从机.序号.ToString().PadLeft(2, '0');
+                fmConfig.cmb从机地址.Text = s单个从机.序号.ToString().PadLeft(2, '0');
 
                 //寄存器数量
-                FormData.i已经存在的寄存器数量 = this.dgv_从机参数.Rows.Count;
+                fmConfig.i已经存在的寄存器数量 = this.dgv_从机参数.Rows.Count;
                 // The default register count is 3 while room allows. Near the cap it is whatever
                 // is left. For example, with 126 rows the default becomes 2, so the 128 total is
                 // not passed.
                 if (this.dgv_从机参数.Rows.Count <= 125)
                 {
-                    FormData.cmb寄存器数量.Text = "3";
+                    fmConfig.cmb寄存器数量.Text = "3";
                 }
                 else
                 {
-                    FormData.cmb寄存器数量.Text = (128 - this.dgv_从机参数.Rows.Count).ToString();
+                    fmConfig.cmb寄存器数量.Text = (128 - this.dgv_从机参数.Rows.Count).ToString();
                 }
 
                 //起始地址
-                FormData.txt起始地址.Text = "3000";
+                fmConfig.txt起始地址.Text = "3000";
 
                 //功能码
-                FormData.cmb功能码.Text = "03";
+                fmConfig.cmb功能码.Text = "03";
 
                 //超时时间
-                FormData.cmb读取设备超时时间.Text = "1000";
+                fmConfig.cmb读取设备超时时间.Text = "1000";
 
-                FormData.grp从机公共参数.Text = "序号: " + s单个从机.序号;
+                fmConfig.grp从机公共参数.Text = "序号: " + s单个从机.序号;
                 // Int32.Parse reads the count text set just above, so it always holds a number
                 // here.
-                FormData.新增从机详细参数(s单个从机.序号, FormData.txt起始地址.Text,Int32.Parse(FormData.cmb寄存器数量.Text));
+                fmConfig.新增从机详细参数(s单个从机.序号, fmConfig.txt起始地址.Text,Int32.Parse(fmConfig.cmb寄存器数量.Text));
 
                 //确定主窗体位置
-                FormData.Location = new Point(MyMainForm.Location.X + (MyMainForm.Width / 2) - (FormData.Width / 2), MyMainForm.Location.Y + (MyMainForm.Height / 2) - (FormData.Height / 2));
+                fmConfig.Location = new Point(MyMainForm.Location.X + (MyMainForm.Width / 2) - (fmConfig.Width / 2), MyMainForm.Location.Y + (MyMainForm.Height / 2) - (fmConfig.Height / 2));
                 try
                 {
-                    FormData.ShowDialog();
+                    fmConfig.ShowDialog();
                 }
                 catch (Exception ex)
                 {
                     this.AppendRichbox_COM("Error ---> 新增从机发生异常: " + ex.Message + Environment.NewLine);
-                    FormData.Dispose();
-                    FormData = null;
+                    fmConfig.Dispose();
+                    fmConfig = null;
                     return;
                 }
                 // The grids stay untouched when the dialog was cancelled. The dialog is disposed
                 // on every path.
                 if (s单个从机.是否取消)
                 {
-                    FormData.Dispose();
-                    FormData = null;
+                    fmConfig.Dispose();
+                    fmConfig = null;
                     return;
                 }
-                FormData.Dispose();
-                FormData = null;
+                fmConfig.Dispose();
+                fmConfig = null;
 
                 int i从机行 = this.dgv_从机.Rows.Add();
                 this.dgv_从机.Rows[i从机行].Cells["dgv_序号"].Value = s单个从机.序号;

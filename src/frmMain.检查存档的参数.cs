@@ -204,10 +204,10 @@ namespace 数据记录仪配置工具
                     this.dgv_从机.Rows[i].Cells["dgv_功能码"].Value = 功能码;
                     this.dgv_从机.Rows[i].Cells["dgv_读取设备超时时间"].Value = int.Parse(读取设备超时时间).ToString();
 
-                    bool bl;
+                    bool 序号是否存在;
                     int 起始行号;
                     int 结束行号;
-                    if (!this.取得序号的起始中止行(序号, out bl, out 起始行号, out 结束行号))
+                    if (!this.取得序号的起始中止行(序号, out 序号是否存在, out 起始行号, out 结束行号))
                     {
                         System.Windows.Forms.MessageBox.Show("当前序号不存在详细参数."
                             + Environment.NewLine
@@ -218,7 +218,7 @@ namespace 数据记录仪配置工具
                         this.dgv_从机.Rows[i].Selected = true;
                         return false;
                     }
-                    if (!bl || 起始行号 < 0 || 结束行号 < 0)
+                    if (!序号是否存在 || 起始行号 < 0 || 结束行号 < 0)
                     {
                         System.Windows.Forms.MessageBox.Show("当前序号不存在详细参数."
                             + Environment.NewLine

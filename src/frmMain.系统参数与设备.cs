@@ -21,27 +21,27 @@ namespace 数据记录仪配置工具
             {
                 // This list order sets the row index of each setting. CellPainting and the
                 // rollover combo handler refer to rows by number, so reordering these breaks them.
-                List<string> s1 = new List<string>();
-                s1.Clear();
-                s1.Add("波特率:");
-                s1.Add("停止位:");
-                s1.Add("校验方式:");
-                s1.Add("文件格式:");
-                s1.Add("文件新建方式:");
-                s1.Add("文件名的前缀:");
-                s1.Add("记录频率间隔(毫秒):");
-                s1.Add("是否使能蜂鸣器:");
-                s1.Add("配置信息版本号:");
+                List<string> 参数名称列表 = new List<string>();
+                参数名称列表.Clear();
+                参数名称列表.Add("波特率:");
+                参数名称列表.Add("停止位:");
+                参数名称列表.Add("校验方式:");
+                参数名称列表.Add("文件格式:");
+                参数名称列表.Add("文件新建方式:");
+                参数名称列表.Add("文件名的前缀:");
+                参数名称列表.Add("记录频率间隔(毫秒):");
+                参数名称列表.Add("是否使能蜂鸣器:");
+                参数名称列表.Add("配置信息版本号:");
                 dgv_系统参数.Rows.Clear();
-                for (int i = 0; i < s1.Count; i++)
+                for (int i = 0; i < 参数名称列表.Count; i++)
                 {
                     int index = dgv_系统参数.Rows.Add();
-                    dgv_系统参数.Rows[index].Cells["dgv_参数名称_系统参数"].Value = s1[i];
+                    dgv_系统参数.Rows[index].Cells["dgv_参数名称_系统参数"].Value = 参数名称列表[i];
                     dgv_系统参数.Rows[index].Cells["dgv_值_系统参数"].Value = "";
                     try
                     {
                         //绑定数据源
-                        绑定数据源(s1[i], i);
+                        绑定数据源(参数名称列表[i], i);
                     }
                     catch (Exception ex)
                     {
@@ -61,47 +61,47 @@ namespace 数据记录仪配置工具
             bool b_有效;
             try
             {
-                ArrayList a1 = new ArrayList();
-                a1.Clear();
+                ArrayList 可选值 = new ArrayList();
+                可选值.Clear();
                 string str默认值 = "";
                 switch (名称)
                 {
                     case "波特率:":
-                        a1.Add("2400");
-                        a1.Add("4800");
-                        a1.Add("9600");
-                        a1.Add("14400");
-                        a1.Add("19200");
-                        a1.Add("38400");
-                        a1.Add("56000");
-                        a1.Add("57600");
-                        a1.Add("115200");
-                        a1.Add("230400");
-                        a1.Add("460800");
-                        a1.Add("921600");
+                        可选值.Add("2400");
+                        可选值.Add("4800");
+                        可选值.Add("9600");
+                        可选值.Add("14400");
+                        可选值.Add("19200");
+                        可选值.Add("38400");
+                        可选值.Add("56000");
+                        可选值.Add("57600");
+                        可选值.Add("115200");
+                        可选值.Add("230400");
+                        可选值.Add("460800");
+                        可选值.Add("921600");
                         str默认值 = "9600";
                         break;
                     case "停止位:":
-                        a1.Add("1");
-                        a1.Add("0.5");
-                        a1.Add("2");
-                        a1.Add("1.5");
+                        可选值.Add("1");
+                        可选值.Add("0.5");
+                        可选值.Add("2");
+                        可选值.Add("1.5");
                         str默认值 = "1";
                         break;
                     case "校验方式:":
-                        a1.Add("无校验");
-                        a1.Add("奇校验");
-                        a1.Add("偶校验");
+                        可选值.Add("无校验");
+                        可选值.Add("奇校验");
+                        可选值.Add("偶校验");
                         str默认值 = "无校验";
                         break;
                     case "文件格式:":
-                        a1.Add("CSV");
-                        a1.Add("TXT");
+                        可选值.Add("CSV");
+                        可选值.Add("TXT");
                         str默认值 = "CSV";
                         break;
                     case "文件新建方式:":
-                        a1.Add("每天0点自动新建文件");
-                        a1.Add("指定条数自动新建文件");
+                        可选值.Add("每天0点自动新建文件");
+                        可选值.Add("指定条数自动新建文件");
                         str默认值 = "每天0点自动新建文件";
                         break;
                     // The prefix row gets an empty item list and an empty default, so there is
@@ -115,28 +115,28 @@ namespace 数据记录仪配置工具
                         // list twice.
                         for (int i = 10; i <= 1000; i = i + 10)
                         {
-                            a1.Add(i.ToString());
+                            可选值.Add(i.ToString());
                         }
                         for (int i = 1000; i <= 10000; i = i + 1000)
                         {
-                            a1.Add(i.ToString());
+                            可选值.Add(i.ToString());
                         }
                         // The default of 5000 is one of the listed choices.
                         str默认值 = "5000";
                         break;
                     case "是否使能蜂鸣器:":
-                        a1.Add("不使能");
-                        a1.Add("使能");
+                        可选值.Add("不使能");
+                        可选值.Add("使能");
                         str默认值 = "使能";
                         break;
                     case "配置信息版本号:":
-                        a1.Add("V1.0.0");
+                        可选值.Add("V1.0.0");
                         str默认值 = "V1.0.0";
                         break;
                     default:
                         return false;
                 }
-                string[] values = (string[])a1.ToArray(typeof(string));
+                string[] values = (string[])可选值.ToArray(typeof(string));
                 // This casts Cells[1] to a combo cell, so the value column must be a combo box
                 // column. If the cast fails, the method returns false.
                 DataGridViewComboBoxCell cboB = (DataGridViewComboBoxCell)dgv_系统参数.Rows[i_行].Cells[1];
@@ -159,45 +159,45 @@ namespace 数据记录仪配置工具
         {
             try
             {
-                ArrayList a1 = new ArrayList();
-                a1.Clear();
+                ArrayList 可选值 = new ArrayList();
+                可选值.Clear();
                 switch (名称)
                 {
                     case "波特率:":
-                        a1.Add("2400");
-                        a1.Add("4800");
-                        a1.Add("9600");
-                        a1.Add("14400");
-                        a1.Add("19200");
-                        a1.Add("38400");
-                        a1.Add("56000");
-                        a1.Add("57600");
-                        a1.Add("115200");
-                        a1.Add("230400");
-                        a1.Add("460800");
-                        a1.Add("921600");
+                        可选值.Add("2400");
+                        可选值.Add("4800");
+                        可选值.Add("9600");
+                        可选值.Add("14400");
+                        可选值.Add("19200");
+                        可选值.Add("38400");
+                        可选值.Add("56000");
+                        可选值.Add("57600");
+                        可选值.Add("115200");
+                        可选值.Add("230400");
+                        可选值.Add("460800");
+                        可选值.Add("921600");
                         break;
                     case "停止位:":
-                        a1.Add("1");
-                        a1.Add("0.5");
-                        a1.Add("2");
-                        a1.Add("1.5");
+                        可选值.Add("1");
+                        可选值.Add("0.5");
+                        可选值.Add("2");
+                        可选值.Add("1.5");
                         break;
                     case "校验方式:":
-                        a1.Add("无校验");
-                        a1.Add("奇校验");
-                        a1.Add("偶校验");
+                        可选值.Add("无校验");
+                        可选值.Add("奇校验");
+                        可选值.Add("偶校验");
                         break;
                     case "文件格式:":
-                        a1.Add("CSV");
-                        a1.Add("TXT");
+                        可选值.Add("CSV");
+                        可选值.Add("TXT");
                         break;
                     case "文件新建方式:":
                         // Unlike the dropdown, this row accepts only "0" to "100" as text. The two
                         // option labels shown in the grid fail this check.
                         for (int i = 0; i <= 100; i = i + 1)
                         {
-                            a1.Add(i.ToString());
+                            可选值.Add(i.ToString());
                         }
                         break;
                     // With an empty list, the Contains check below rejects every prefix value.
@@ -223,18 +223,18 @@ namespace 数据记录仪配置工具
                             return false;
                         }
                     case "是否使能蜂鸣器:":
-                        a1.Add("不使能");
-                        a1.Add("使能");
+                        可选值.Add("不使能");
+                        可选值.Add("使能");
                         break;
                     case "配置信息版本号:":
-                        a1.Add("V1.0.0");
+                        可选值.Add("V1.0.0");
                         break;
                     default:
                         return false;
                 }
                 // The match is an exact, case-sensitive string comparison, so "csv" or "9600 "
                 // fails.
-                if (!a1.Contains(值))
+                if (!可选值.Contains(值))
                 {
                     return false;
                 }
@@ -431,10 +431,10 @@ namespace 数据记录仪配置工具
                 // "yyyy-MM-dd HH:mm:ss", for example "2024-03-05 14:07:09". The first four
                 // characters are the year checked below.
                 string str设备时间 = Datetime_年月日.Value.ToString("yyyy-MM-dd") + " " + Datetime_时分秒.Value.ToString("HH:mm:ss");
-                int n = int.Parse(str设备时间.Substring(0, 4));
+                int 年份 = int.Parse(str设备时间.Substring(0, 4));
                 // Only years 2020 and later are sent to the device. A year such as 2019 is
                 // rejected here and the device is not contacted.
-                if (n < 2020)
+                if (年份 < 2020)
                 {
                     btn同步系统时间.Enabled = true;
                     AppendRichbox_COM("Error ---> 当前系统时间不对,时间必须大于2020年: " + str设备时间 + System.Environment.NewLine);
