@@ -8,7 +8,7 @@ namespace 数据记录仪配置工具
     /// </summary>
     public static class DoubleBufferDataGridView
     {
-        public static void DoubleBufferedDataGirdView(DataGridView dgv, bool setting)
+        public static void DoubleBufferedDataGridView(DataGridView dgv, bool setting)
         {
             PropertyInfo pi = typeof(DataGridView).GetProperty("DoubleBuffered", BindingFlags.Instance | BindingFlags.NonPublic);
             pi.SetValue(dgv, setting, null);

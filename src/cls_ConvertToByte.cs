@@ -69,19 +69,19 @@ namespace 数据记录仪配置工具
                 }
                 else
                 {
-                    // Doc2Hex_4字节 writes little-endian. For example, 9600 is 0x2580 and is stored
+                    // Dec2Hex_4字节 writes little-endian. For example, 9600 is 0x2580 and is stored
                     // as "80 25 00 00".
-                    strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.波特率)));
+                    strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.波特率)));
                     hex数据字节计数 += 4;
                 }
 
                 //字节24~27：停止位：   0：1bit   1：0.5bit   2：2bit   3：1.5bit
                 switch (SysConfig.停止位)
                 {
-                    case "1": strList.Add(Doc2Hex_4字节(0)); break;
-                    case "0.5": strList.Add(Doc2Hex_4字节(1)); break;
-                    case "2": strList.Add(Doc2Hex_4字节(2)); break;
-                    case "1.5": strList.Add(Doc2Hex_4字节(3)); break;
+                    case "1": strList.Add(Dec2Hex_4字节(0)); break;
+                    case "0.5": strList.Add(Dec2Hex_4字节(1)); break;
+                    case "2": strList.Add(Dec2Hex_4字节(2)); break;
+                    case "1.5": strList.Add(Dec2Hex_4字节(3)); break;
                     default:
                         AppendRichbox_COM("Error ---> 不支持此停止位: " + SysConfig.停止位 + 返回当前日期时间() + Environment.NewLine);
                         MessageBox.Show("不支持此停止位:" + SysConfig.停止位, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -92,9 +92,9 @@ namespace 数据记录仪配置工具
                 //字节28~31：校验方式：   0: 无校验    1： 偶校验    2  奇校验
                 switch (SysConfig.校验方式)
                 {
-                    case "无校验": strList.Add(Doc2Hex_4字节(0)); break;
-                    case "偶校验": strList.Add(Doc2Hex_4字节(1)); break;
-                    case "奇校验": strList.Add(Doc2Hex_4字节(2)); break;
+                    case "无校验": strList.Add(Dec2Hex_4字节(0)); break;
+                    case "偶校验": strList.Add(Dec2Hex_4字节(1)); break;
+                    case "奇校验": strList.Add(Dec2Hex_4字节(2)); break;
                     default:
                         AppendRichbox_COM("Error ---> 不支持此校验方式: " + SysConfig.校验方式 + 返回当前日期时间() + Environment.NewLine);
                         MessageBox.Show("不支持此校验方式:" + SysConfig.校验方式, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -105,8 +105,8 @@ namespace 数据记录仪配置工具
                 //字节32~35：文件格式  0：TXT   1：CSV
                 switch (SysConfig.文件格式)
                 {
-                    case "TXT": strList.Add(Doc2Hex_4字节(0)); break;//TXT格式
-                    case "CSV": strList.Add(Doc2Hex_4字节(1)); break;//CSV格式
+                    case "TXT": strList.Add(Dec2Hex_4字节(0)); break;//TXT格式
+                    case "CSV": strList.Add(Dec2Hex_4字节(1)); break;//CSV格式
                     default: AppendRichbox_COM("Error ---> 不支持此文件格式: " + SysConfig.文件格式 + 返回当前日期时间() + Environment.NewLine);
                         MessageBox.Show("不支持此文件格式:" + SysConfig.文件格式, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;//其他值，报错返回
@@ -136,7 +136,7 @@ namespace 数据记录仪配置工具
                 }
                 else
                 {
-                    strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.文件新建方式)));
+                    strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.文件新建方式)));
                     hex数据字节计数 += 4;
                 }
 
@@ -165,15 +165,15 @@ namespace 数据记录仪配置工具
                 }
                 else
                 {
-                    strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.记录频率间隔_ms)));
+                    strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.记录频率间隔_ms)));
                     hex数据字节计数 += 4;
                 }
 
                 //字节76~79：使能蜂鸣器0:不使能；1：使能
                 switch (SysConfig.是否使能蜂鸣器)
                 {
-                    case "不使能": strList.Add(Doc2Hex_4字节(0)); break;//不使能
-                    case "使能": strList.Add(Doc2Hex_4字节(1)); break;//使能
+                    case "不使能": strList.Add(Dec2Hex_4字节(0)); break;//不使能
+                    case "使能": strList.Add(Dec2Hex_4字节(1)); break;//使能
                     default:
                         AppendRichbox_COM("Error ---> 不支持此是否使能蜂鸣器: " + SysConfig.是否使能蜂鸣器 + 返回当前日期时间() + Environment.NewLine);
                         MessageBox.Show("不支持此是否使能蜂鸣器:" + SysConfig.是否使能蜂鸣器, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -205,13 +205,13 @@ namespace 数据记录仪配置工具
                 }
                 else
                 {
-                    strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.设备数量)));
+                    strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.设备数量)));
                     hex数据字节计数 += 4;
                 }
 
                 //字节100~103：第一个设备地址
                 hex数据字节计数 += 4;
-                strList.Add(Doc2Hex_4字节(hex数据字节计数));
+                strList.Add(Dec2Hex_4字节(hex数据字节计数));
 
                 // Maps a device index to the strList position of its placeholder. Positions are
                 // list indices with 4 bytes per entry, not byte offsets.
@@ -237,7 +237,7 @@ namespace 数据记录仪配置工具
                     }
                     else
                     {
-                        strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.all单个从机[i].从机地址)));
+                        strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.all单个从机[i].从机地址)));
                         hex数据字节计数 += 4;
                     }
 
@@ -252,7 +252,7 @@ namespace 数据记录仪配置工具
                     {
                         // The function code is parsed as hex, so "03" and "3" both give 3, and
                         // "10" gives 16.
-                        strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.all单个从机[i].功能码, System.Globalization.NumberStyles.HexNumber)));
+                        strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.all单个从机[i].功能码, System.Globalization.NumberStyles.HexNumber)));
                         hex数据字节计数 += 4;
                     }
 
@@ -265,7 +265,7 @@ namespace 数据记录仪配置工具
                     }
                     else
                     {
-                        strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.all单个从机[i].起始地址)));
+                        strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.all单个从机[i].起始地址)));
                         hex数据字节计数 += 4;
                     }
 
@@ -278,7 +278,7 @@ namespace 数据记录仪配置工具
                     }
                     else
                     {
-                        strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.all单个从机[i].寄存器数量)));
+                        strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.all单个从机[i].寄存器数量)));
                         hex数据字节计数 += 4;
                     }
 
@@ -291,7 +291,7 @@ namespace 数据记录仪配置工具
                     }
                     else
                     {
-                        strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.all单个从机[i].读取设备超时时间)));
+                        strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.all单个从机[i].读取设备超时时间)));
                         hex数据字节计数 += 4;
                     }
 
@@ -304,7 +304,7 @@ namespace 数据记录仪配置工具
                     }
                     else
                     {
-                        strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.all单个从机[i].读取数量)));
+                        strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.all单个从机[i].读取数量)));
                         hex数据字节计数 += 4;
                     }
 
@@ -325,7 +325,7 @@ namespace 数据记录仪配置工具
                     // The pointer gets the offset where this device's columns begin. A device with
                     // no valid columns points to the same offset as the next device, or to the end
                     // of the image.
-                    strList[index] = Doc2Hex_4字节(hex数据字节计数);
+                    strList[index] = Dec2Hex_4字节(hex数据字节计数);
 
                     for (int j = 0; j < SysConfig.all单个从机[i].all从机参数.Count; j++)//逐行填入数据采集相关的参数
                     {
@@ -345,14 +345,14 @@ namespace 数据记录仪配置工具
                             //追加本设备采集的数据类型
                             switch (SysConfig.all单个从机[i].all从机参数[j].数据类型)
                             {
-                                case "16位有符号": strList.Add(Doc2Hex_4字节(0)); break;
-                                case "16位无符号": strList.Add(Doc2Hex_4字节(1)); break;
-                                case "32位有符号": strList.Add(Doc2Hex_4字节(2)); break;
-                                case "32位无符号": strList.Add(Doc2Hex_4字节(3)); break;
-                                case "64位有符号": strList.Add(Doc2Hex_4字节(4)); break;
-                                case "64位无符号": strList.Add(Doc2Hex_4字节(5)); break;
-                                case "32位浮点数": strList.Add(Doc2Hex_4字节(6)); break;
-                                case "64位双精度": strList.Add(Doc2Hex_4字节(7)); break;
+                                case "16位有符号": strList.Add(Dec2Hex_4字节(0)); break;
+                                case "16位无符号": strList.Add(Dec2Hex_4字节(1)); break;
+                                case "32位有符号": strList.Add(Dec2Hex_4字节(2)); break;
+                                case "32位无符号": strList.Add(Dec2Hex_4字节(3)); break;
+                                case "64位有符号": strList.Add(Dec2Hex_4字节(4)); break;
+                                case "64位无符号": strList.Add(Dec2Hex_4字节(5)); break;
+                                case "32位浮点数": strList.Add(Dec2Hex_4字节(6)); break;
+                                case "64位双精度": strList.Add(Dec2Hex_4字节(7)); break;
                                 default:
                                     AppendRichbox_COM("Error ---> 不支持此数据类型: " + SysConfig.all单个从机[i].all从机参数[j].数据类型 + 返回当前日期时间() + Environment.NewLine);
                                     MessageBox.Show("不支持此数据类型:" + SysConfig.all单个从机[i].all从机参数[j].数据类型, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -373,8 +373,8 @@ namespace 数据记录仪配置工具
                             //追加本设备采集的数据大小端选择
                             switch (SysConfig.all单个从机[i].all从机参数[j].数据大小端选择)
                             {
-                                case "大端": strList.Add(Doc2Hex_4字节(0)); break;
-                                case "小端": strList.Add(Doc2Hex_4字节(1)); break;
+                                case "大端": strList.Add(Dec2Hex_4字节(0)); break;
+                                case "小端": strList.Add(Dec2Hex_4字节(1)); break;
                                 default:
                                     AppendRichbox_COM("Error ---> 不支持此数据大小端: " + SysConfig.all单个从机[i].all从机参数[j].数据大小端选择 + 返回当前日期时间() + Environment.NewLine);
                                     MessageBox.Show("不支持此数据大小端:" + SysConfig.all单个从机[i].all从机参数[j].数据大小端选择, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -385,8 +385,8 @@ namespace 数据记录仪配置工具
                             //追加本设备采集的高低字节交换
                             switch (SysConfig.all单个从机[i].all从机参数[j].高低字节交换)
                             {
-                                case "不交换": strList.Add(Doc2Hex_4字节(0)); break;
-                                case "要交换": strList.Add(Doc2Hex_4字节(1)); break;
+                                case "不交换": strList.Add(Dec2Hex_4字节(0)); break;
+                                case "要交换": strList.Add(Dec2Hex_4字节(1)); break;
                                 default:
                                     AppendRichbox_COM("Error ---> 不支持此高低字节交换: " + SysConfig.all单个从机[i].all从机参数[j].高低字节交换 + 返回当前日期时间() + Environment.NewLine);
                                     MessageBox.Show("不支持此高低字节交换:" + SysConfig.all单个从机[i].all从机参数[j].高低字节交换, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -397,8 +397,8 @@ namespace 数据记录仪配置工具
                             //追加本设备采集的记录格式
                             switch (SysConfig.all单个从机[i].all从机参数[j].记录格式)
                             {
-                                case "10进制": strList.Add(Doc2Hex_4字节(0)); break;
-                                case "16进制": strList.Add(Doc2Hex_4字节(1)); break;
+                                case "10进制": strList.Add(Dec2Hex_4字节(0)); break;
+                                case "16进制": strList.Add(Dec2Hex_4字节(1)); break;
                                 default:
                                     AppendRichbox_COM("Error ---> 不支持此记录格式: " + SysConfig.all单个从机[i].all从机参数[j].记录格式 + 返回当前日期时间() + Environment.NewLine);
                                     MessageBox.Show("不支持此记录格式:" + SysConfig.all单个从机[i].all从机参数[j].记录格式, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -409,13 +409,13 @@ namespace 数据记录仪配置工具
                             //追加本设备采集的小数位数
                             switch (SysConfig.all单个从机[i].all从机参数[j].小数位数)
                             {
-                                case "0": strList.Add(Doc2Hex_4字节(0)); break;
-                                case "1": strList.Add(Doc2Hex_4字节(1)); break;
-                                case "2": strList.Add(Doc2Hex_4字节(2)); break;
-                                case "3": strList.Add(Doc2Hex_4字节(3)); break;
-                                case "4": strList.Add(Doc2Hex_4字节(4)); break;
-                                case "5": strList.Add(Doc2Hex_4字节(5)); break;
-                                case "6": strList.Add(Doc2Hex_4字节(6)); break;
+                                case "0": strList.Add(Dec2Hex_4字节(0)); break;
+                                case "1": strList.Add(Dec2Hex_4字节(1)); break;
+                                case "2": strList.Add(Dec2Hex_4字节(2)); break;
+                                case "3": strList.Add(Dec2Hex_4字节(3)); break;
+                                case "4": strList.Add(Dec2Hex_4字节(4)); break;
+                                case "5": strList.Add(Dec2Hex_4字节(5)); break;
+                                case "6": strList.Add(Dec2Hex_4字节(6)); break;
                                 default:
                                     AppendRichbox_COM("Error ---> 不支持此小数位数: " + SysConfig.all单个从机[i].all从机参数[j].小数位数 + 返回当前日期时间() + Environment.NewLine);
                                     MessageBox.Show("不支持此小数位数:" + SysConfig.all单个从机[i].all从机参数[j].小数位数, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -432,7 +432,7 @@ namespace 数据记录仪配置工具
                             }
                             else
                             {
-                                strList.Add(Doc2Hex_4字节(int.Parse(SysConfig.all单个从机[i].all从机参数[j].数据格式化宽度)));//正确范围
+                                strList.Add(Dec2Hex_4字节(int.Parse(SysConfig.all单个从机[i].all从机参数[j].数据格式化宽度)));//正确范围
                                 hex数据字节计数 += 4;
                             }
 
@@ -517,16 +517,16 @@ namespace 数据记录仪配置工具
         /// complement, for example -1 gives "FF FF FF FF". On failure it returns "", which leaves
         /// the field empty rather than writing zeros.
         /// </summary>
-        private static string Doc2Hex_4字节(int 十进制字符串)//把十进制数，转换为十六进制字符串
+        private static string Dec2Hex_4字节(int 十进制数)//把十进制数，转换为十六进制字符串
         {
             try
             {
-                string str = 十进制字符串.ToString("X").PadLeft(8, '0');
+                string str = 十进制数.ToString("X").PadLeft(8, '0');
                 return str.Substring(6, 2) + " " + str.Substring(4, 2) + " " + str.Substring(2, 2) + " " + str.Substring(0, 2);
             }
             catch (Exception ex)
             {
-                AppendRichbox_COM("Error ---> 转换" + 十进制字符串.ToString() + "到4个字节的16进制字符串发生异常: " + ex.Message + 返回当前日期时间() + Environment.NewLine);
+                AppendRichbox_COM("Error ---> 转换" + 十进制数.ToString() + "到4个字节的16进制字符串发生异常: " + ex.Message + 返回当前日期时间() + Environment.NewLine);
                 return "";
             }
         }
@@ -536,7 +536,7 @@ namespace 数据记录仪配置工具
         /// "80250000" is reversed by byte into "00002580", giving "9600". Any parse error returns
         /// "".
         /// </summary>
-        public static string sHex2Doc(string 十六进制字符串)
+        public static string sHex2Dec(string 十六进制字符串)
         {
             try
             {
@@ -636,10 +636,10 @@ namespace 数据记录仪配置工具
         }
 
         /// <summary>
-        /// Same byte reversal as sHex2Doc, but the result is returned as hex. For example,
+        /// Same byte reversal as sHex2Dec, but the result is returned as hex. For example,
         /// "0A000000" gives "A".
         /// </summary>
-        public static string sHex2Doc2Hex(string 十六进制字符串)
+        public static string sHex2Dec2Hex(string 十六进制字符串)
         {
             try
             {

@@ -253,12 +253,12 @@ namespace 数据记录仪配置工具
             {
                 AppendRichbox_COM("INFO ---> 扫描主机串口中,请稍后..." + 返回当前日期时间() + Environment.NewLine);
                 string[] ports = SerialPort.GetPortNames();
-                fmMain.statust通讯串口.Text = "通讯串口:";
+                fmMain.status通讯串口.Text = "通讯串口:";
                 fmMain.status系统状态.Text = "系统状态:";
                 fmMain.statusSD卡状态.Text = "SD卡状态:";
                 fmMain.status设备型号.Text = "设备型号:";
                 fmMain.status软件版本.Text = "软件版本:";
-                fmMain.statust通讯串口.BackColor = SystemColors.Control;
+                fmMain.status通讯串口.BackColor = SystemColors.Control;
                 fmMain.status系统状态.BackColor = SystemColors.Control;
                 fmMain.statusSD卡状态.BackColor = SystemColors.Control;
                 fmMain.status设备型号.BackColor = SystemColors.Control;
@@ -267,7 +267,7 @@ namespace 数据记录仪配置工具
                 if (ports.Length < 1)
                 {
                     AppendRichbox_COM("Error ---> 连接主机失败,没有发现串口,数量: " + ports.Length.ToString() + 返回当前日期时间() + Environment.NewLine);
-                    fmMain.statust通讯串口.BackColor = Color.Red;
+                    fmMain.status通讯串口.BackColor = Color.Red;
                     MessageBox.Show("连接主机设备失败,没有发现串口,数量: " + ports.Length.ToString(), "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -321,7 +321,7 @@ namespace 数据记录仪配置工具
                         {
                             tmp通讯串口 = tmpCOM_Saved;
                             IniFunc.WriteString("SerialPort", "Name", tmpCOM_Saved, file_设置文件);
-                            goto dispaly_status;//直接显示
+                            goto display_status;//直接显示
                         }
                     }
                 }
@@ -364,17 +364,17 @@ namespace 数据记录仪配置工具
                         }
                         Application.DoEvents();
                     }
-        dispaly_status:
+        display_status:
                 if (tmp通讯串口 == "")
                 {
                     AppendRichbox_COM("Error ---> 连接主机失败,请检查主机是否上电或接线是否正常." + 返回当前日期时间() + Environment.NewLine);
-                    fmMain.statust通讯串口.BackColor = Color.Red;
+                    fmMain.status通讯串口.BackColor = Color.Red;
                     MessageBox.Show("连接主机失败,请检查主机是否上电或接线是否正常.", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
                 AppendRichbox_COM("INFO ---> 连接主机串口:" + tmp通讯串口 + "成功." + 返回当前日期时间() + Environment.NewLine);
-                fmMain.statust通讯串口.Text = "通讯串口: " + tmp通讯串口;
-                fmMain.statust通讯串口.BackColor = Color.LightGreen;
+                fmMain.status通讯串口.Text = "通讯串口: " + tmp通讯串口;
+                fmMain.status通讯串口.BackColor = Color.LightGreen;
                 if (tmpDUT主机系统状态 == "正常")
                 {
                     fmMain.status系统状态.BackColor = Color.LightGreen;
@@ -1373,25 +1373,25 @@ namespace 数据记录仪配置工具
                     switch (tmp字段序号)  //前面24个字节是参数
                     {
                         case 0:
-                            tmp系统配置.Keep1 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.Keep1 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                         break;
                         case 1:
-                            tmp系统配置.Keep2 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.Keep2 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 2:
-                            tmp系统配置.Keep3 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.Keep3 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 3:
-                            tmp系统配置.Keep4 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.Keep4 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 4:
-                            tmp系统配置.Keep5 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.Keep5 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 5:
-                            tmp系统配置.波特率 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.波特率 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 6:
-                            string tmp停止位 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            string tmp停止位 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             switch (tmp停止位)
                             {
                                 case "0":
@@ -1412,7 +1412,7 @@ namespace 数据记录仪配置工具
                             }
                             break;
                         case 7:
-                            string tmp校验方式 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            string tmp校验方式 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             switch (tmp校验方式)
                             {
                                 case "0":
@@ -1430,7 +1430,7 @@ namespace 数据记录仪配置工具
                             }
                             break;
                         case 8:
-                            string tmp文件格式 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            string tmp文件格式 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             switch (tmp文件格式)
                             {
                                 case "0":
@@ -1445,7 +1445,7 @@ namespace 数据记录仪配置工具
                             }
                             break;
                         case 9:
-                            tmp系统配置.文件新建方式 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.文件新建方式 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 10:
                             string tmp文件名的前缀 = "";
@@ -1455,10 +1455,10 @@ namespace 数据记录仪配置工具
                             break;
                             //{11开始跳到第18个字节：Keep.
                         case 18:
-                            tmp系统配置.记录频率间隔_ms = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.记录频率间隔_ms = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 19:
-                            string tmp是否使能蜂鸣器 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            string tmp是否使能蜂鸣器 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             switch (tmp是否使能蜂鸣器)
                             {
                                 case "0":
@@ -1479,13 +1479,13 @@ namespace 数据记录仪配置工具
                             tmp系统配置.配置信息版本号 = cls_ConvertToByte.Hex2Ascii(tmp配置信息版本号);
                             break;
                         case 24:
-                            tmp系统配置.设备数量 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.设备数量 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                     }
                     tmp字段序号 += 1;
                     tmpAddr += 4;
                 }
-                tmp系统配置.结构体偏移地址 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[tmpAddr] + tmp总配置参数[tmpAddr + 1] + tmp总配置参数[tmpAddr + 2] + tmp总配置参数[tmpAddr + 3]);
+                tmp系统配置.结构体偏移地址 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[tmpAddr] + tmp总配置参数[tmpAddr + 1] + tmp总配置参数[tmpAddr + 2] + tmp总配置参数[tmpAddr + 3]);
                 tmpAddr = tmpAddr + 4;
                 //解析各个从机数据
                 if (tmp系统配置.设备数量 != "" && csInit.IsDigital(tmp系统配置.设备数量))
@@ -1587,29 +1587,29 @@ namespace 数据记录仪配置工具
                 tmp单个从机.序号是否存在 = false;
                 tmp单个从机.序号所在起始行 = -1;
                 tmp单个从机.序号所在终止行 = -1;
-                tmp单个从机.Keep1 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr]+ 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.Keep1 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr]+ 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.Keep2 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.Keep2 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.Keep3 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.Keep3 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.Keep4 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.Keep4 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.Keep5 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.Keep5 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.从机地址 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.从机地址 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.功能码 = cls_ConvertToByte.sHex2Doc2Hex(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.功能码 = cls_ConvertToByte.sHex2Dec2Hex(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.起始地址 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.起始地址 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.寄存器数量 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.寄存器数量 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.读取设备超时时间 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.读取设备超时时间 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.读取数量 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.读取数量 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
-                tmp单个从机.结构体偏移地址 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机.结构体偏移地址 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
                 //解析每个从机所有参数
                 if (是否包含3级别结构体 && tmp单个从机.读取数量 != "" && csInit.IsDigital(tmp单个从机.读取数量))
@@ -1713,30 +1713,30 @@ namespace 数据记录仪配置工具
             {
                 单个从机详细参数 tmp单个从机详细参数 = new 单个从机详细参数();
                 #region Keep1
-                tmp单个从机详细参数.Keep1 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机详细参数.Keep1 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
                 #endregion
                 #region Keep2
-                tmp单个从机详细参数.Keep2 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机详细参数.Keep2 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
                 #endregion
                 #region Keep3
-                tmp单个从机详细参数.Keep3 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机详细参数.Keep3 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
                 #endregion
                 #region Keep4
-                tmp单个从机详细参数.Keep4 = cls_ConvertToByte.sHex2Doc( 所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机详细参数.Keep4 = cls_ConvertToByte.sHex2Dec( 所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
                 #endregion
                 #region Keep5
-                tmp单个从机详细参数.Keep5 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机详细参数.Keep5 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
                 #endregion
                 #region 起始地址
                 tmp单个从机详细参数.起始地址 = 起始地址;
                 #endregion
                 #region 数据类型
-                string ctmp数据类型 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                string ctmp数据类型 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 switch (ctmp数据类型)
                 {
                     case "0":
@@ -1785,7 +1785,7 @@ namespace 数据记录仪配置工具
                 iAddr = iAddr + 32;
                 #endregion
                 #region 数据大小端选择
-                string ctmp数据大小端选择 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                string ctmp数据大小端选择 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 switch (ctmp数据大小端选择)
                 {
                     case "0":
@@ -1801,7 +1801,7 @@ namespace 数据记录仪配置工具
                 iAddr += 4;
                 #endregion
                 #region 高低字节交换
-                string ctmp高低字节交换 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                string ctmp高低字节交换 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 switch (ctmp高低字节交换)
                 {
                     case "0":
@@ -1817,7 +1817,7 @@ namespace 数据记录仪配置工具
                 iAddr += 4;
                 #endregion
                 #region 记录格式
-                string ctmp记录格式 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                string ctmp记录格式 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 switch (ctmp记录格式)
                 {
                     case "0":
@@ -1833,7 +1833,7 @@ namespace 数据记录仪配置工具
                 iAddr += 4;
                 #endregion
                 #region 小数位数
-                string ctmp小数位数 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                string ctmp小数位数 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 switch (ctmp小数位数)
                 {
                     case "0":
@@ -1867,7 +1867,7 @@ namespace 数据记录仪配置工具
                 iAddr += 4;
                 #endregion
                 #region 数据格式化宽度
-                tmp单个从机详细参数.数据格式化宽度 = cls_ConvertToByte.sHex2Doc(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
+                tmp单个从机详细参数.数据格式化宽度 = cls_ConvertToByte.sHex2Dec(所有配置参数[iAddr] + 所有配置参数[iAddr + 1] + 所有配置参数[iAddr + 2] + 所有配置参数[iAddr + 3]);
                 iAddr += 4;
                 #endregion
                 #region 数据前缀
@@ -2144,25 +2144,25 @@ namespace 数据记录仪配置工具
                     switch (tmp字段序号)  //前面24个字节是参数
                     {
                         case 0:
-                            tmp系统配置.Keep1 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.Keep1 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 1:
-                            tmp系统配置.Keep2 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.Keep2 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 2:
-                            tmp系统配置.Keep3 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.Keep3 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 3:
-                            tmp系统配置.Keep4 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.Keep4 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 4:
-                            tmp系统配置.Keep5 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.Keep5 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 5:
-                            tmp系统配置.波特率 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.波特率 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 6:
-                            string tmp停止位 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            string tmp停止位 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             switch (tmp停止位)
                             {
                                 case "0":
@@ -2183,7 +2183,7 @@ namespace 数据记录仪配置工具
                             }
                             break;
                         case 7:
-                            string tmp校验方式 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            string tmp校验方式 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             switch (tmp校验方式)
                             {
                                 case "0":
@@ -2201,7 +2201,7 @@ namespace 数据记录仪配置工具
                             }
                             break;
                         case 8:
-                            string tmp文件格式 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            string tmp文件格式 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             switch (tmp文件格式)
                             {
                                 case "0":
@@ -2216,7 +2216,7 @@ namespace 数据记录仪配置工具
                             }
                             break;
                         case 9:
-                            tmp系统配置.文件新建方式 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.文件新建方式 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 10:
                             string tmp文件名的前缀 = "";
@@ -2226,10 +2226,10 @@ namespace 数据记录仪配置工具
                             break;
                         //{11开始跳到第18个字节：Keep.
                         case 18:
-                            tmp系统配置.记录频率间隔_ms = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.记录频率间隔_ms = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                         case 19:
-                            string tmp是否使能蜂鸣器 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            string tmp是否使能蜂鸣器 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             switch (tmp是否使能蜂鸣器)
                             {
                                 case "0":
@@ -2250,13 +2250,13 @@ namespace 数据记录仪配置工具
                             tmp系统配置.配置信息版本号 = cls_ConvertToByte.Hex2Ascii(tmp配置信息版本号);
                             break;
                         case 24:
-                            tmp系统配置.设备数量 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
+                            tmp系统配置.设备数量 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[i] + tmp总配置参数[i + 1] + tmp总配置参数[i + 2] + tmp总配置参数[i + 3]);
                             break;
                     }
                     tmp字段序号 += 1;
                     tmpAddr += 4;
                 }
-                tmp系统配置.结构体偏移地址 = cls_ConvertToByte.sHex2Doc(tmp总配置参数[tmpAddr] + tmp总配置参数[tmpAddr + 1] + tmp总配置参数[tmpAddr + 2] + tmp总配置参数[tmpAddr + 3]);
+                tmp系统配置.结构体偏移地址 = cls_ConvertToByte.sHex2Dec(tmp总配置参数[tmpAddr] + tmp总配置参数[tmpAddr + 1] + tmp总配置参数[tmpAddr + 2] + tmp总配置参数[tmpAddr + 3]);
                 tmpAddr = tmpAddr + 4;
                 //解析各个从机数据
                 if (tmp系统配置.设备数量 != "" && csInit.IsDigital(tmp系统配置.设备数量))
@@ -2414,8 +2414,8 @@ namespace 数据记录仪配置工具
                 }
                 AppendRichbox_COM("INFO ---> 获取到串口" + ports.Length + "个: " + temp_val + 返回当前日期时间() + Environment.NewLine);
                 string tmp通讯串口 = "";
-                fmMain.statust通讯串口.Text = "通讯串口:";
-                fmMain.statust通讯串口.BackColor = SystemColors.Control;
+                fmMain.status通讯串口.Text = "通讯串口:";
+                fmMain.status通讯串口.BackColor = SystemColors.Control;
                 //检查上次使用的COM
                 string file_设置文件 = csInit.CurrentDir + @"Set.ini";
                 string tmpCOM_Saved = IniFunc.GetString("SerialPort", "Name", "", file_设置文件).Trim().ToUpper();
@@ -2489,18 +2489,18 @@ namespace 数据记录仪配置工具
                 if (tmp通讯串口 == "")
                 {
                     AppendRichbox_COM("Error ---> 扫描主机串口失败,请检查主机是否上电或接线是否正确." + 返回当前日期时间() + Environment.NewLine);
-                    fmMain.statust通讯串口.BackColor = Color.Red;
+                    fmMain.status通讯串口.BackColor = Color.Red;
                     return false;
                 }
                 AppendRichbox_COM("INFO ---> 扫描主机串口成功,当前主机串口为: " + tmp通讯串口 + 返回当前日期时间() + Environment.NewLine);
-                fmMain.statust通讯串口.Text = "通讯串口: " + tmp通讯串口;
-                fmMain.statust通讯串口.BackColor = Color.LightGreen;
+                fmMain.status通讯串口.Text = "通讯串口: " + tmp通讯串口;
+                fmMain.status通讯串口.BackColor = Color.LightGreen;
                 return true;
             }
             catch (Exception ex)
             {
                 AppendRichbox_COM("Error ---> 扫描主机串口发生异常: " + ex.Message + 返回当前日期时间() + Environment.NewLine);
-                fmMain.statust通讯串口.BackColor = Color.Red;
+                fmMain.status通讯串口.BackColor = Color.Red;
                 return false;
             }
         }

@@ -45,7 +45,7 @@ namespace 数据记录仪配置工具
             this.关于程序ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.查看更新记录ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.statusStrip1 = new System.Windows.Forms.StatusStrip();
-            this.statust通讯串口 = new System.Windows.Forms.ToolStripStatusLabel();
+            this.status通讯串口 = new System.Windows.Forms.ToolStripStatusLabel();
             this.status设备型号 = new System.Windows.Forms.ToolStripStatusLabel();
             this.status软件版本 = new System.Windows.Forms.ToolStripStatusLabel();
             this.status系统状态 = new System.Windows.Forms.ToolStripStatusLabel();
@@ -282,7 +282,7 @@ namespace 数据记录仪配置工具
             // statusStrip1
             // 
             this.statusStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.statust通讯串口,
+            this.status通讯串口,
             this.status设备型号,
             this.status软件版本,
             this.status系统状态,
@@ -294,12 +294,12 @@ namespace 数据记录仪配置工具
             this.statusStrip1.TabIndex = 3;
             this.statusStrip1.Text = "statusStrip1";
             // 
-            // statust通讯串口
+            // status通讯串口
             // 
-            this.statust通讯串口.BorderSides = System.Windows.Forms.ToolStripStatusLabelBorderSides.Right;
-            this.statust通讯串口.Name = "statust通讯串口";
-            this.statust通讯串口.Size = new System.Drawing.Size(60, 17);
-            this.statust通讯串口.Text = "通讯串口:";
+            this.status通讯串口.BorderSides = System.Windows.Forms.ToolStripStatusLabelBorderSides.Right;
+            this.status通讯串口.Name = "status通讯串口";
+            this.status通讯串口.Size = new System.Drawing.Size(60, 17);
+            this.status通讯串口.Text = "通讯串口:";
             // 
             // status设备型号
             // 
@@ -1489,9 +1489,9 @@ namespace 数据记录仪配置工具
             this.dgw预览.RowTemplate.Height = 23;
             this.dgw预览.Size = new System.Drawing.Size(766, 366);
             this.dgw预览.TabIndex = 17;
-            this.dgw预览.CellMouseUp += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dgw生产信息_CellMouseUp);
-            this.dgw预览.MouseClick += new System.Windows.Forms.MouseEventHandler(this.dgw生产信息_MouseClick);
-            this.dgw预览.MouseDown += new System.Windows.Forms.MouseEventHandler(this.dgw生产信息_MouseDown);
+            this.dgw预览.CellMouseUp += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dgw预览_CellMouseUp);
+            this.dgw预览.MouseClick += new System.Windows.Forms.MouseEventHandler(this.dgw预览_MouseClick);
+            this.dgw预览.MouseDown += new System.Windows.Forms.MouseEventHandler(this.dgw预览_MouseDown);
             // 
             // linkLabel1
             // 

@@ -40,7 +40,7 @@ namespace 数据记录仪配置工具
         public ToolStripMenuItem 记录查询ToolStripMenuItem;
         public RichTextBox richTextBoxCOM;
         public StatusStrip statusStrip1;
-        public ToolStripStatusLabel statust通讯串口;
+        public ToolStripStatusLabel status通讯串口;
         public ToolStripStatusLabel status设备型号;
         private ToolStripStatusLabel status时间;
         public ToolStripStatusLabel status系统状态;
@@ -165,9 +165,9 @@ namespace 数据记录仪配置工具
             dgv_从机参数.DataError += ((object sender, DataGridViewDataErrorEventArgs e) => { });
 
             // Double buffering reduces flicker when these grids are refilled or scrolled.
-            DoubleBufferDataGridView.DoubleBufferedDataGirdView(dgv_从机参数, true);
-            DoubleBufferDataGridView.DoubleBufferedDataGirdView(dgv_从机, true);
-            DoubleBufferDataGridView.DoubleBufferedDataGirdView(dgw预览, true);
+            DoubleBufferDataGridView.DoubleBufferedDataGridView(dgv_从机参数, true);
+            DoubleBufferDataGridView.DoubleBufferedDataGridView(dgv_从机, true);
+            DoubleBufferDataGridView.DoubleBufferedDataGridView(dgw预览, true);
         }
         private object lockThis = new object();
         private void frmMain_Load(object sender, EventArgs e)
@@ -250,7 +250,7 @@ namespace 数据记录仪配置工具
 
         }
 
-        private void fristRun_Timer_Tick(object sender, EventArgs e)
+        private void firstRun_Timer_Tick(object sender, EventArgs e)
         {
             try
             {
@@ -695,9 +695,9 @@ namespace 数据记录仪配置工具
 
 
 
-        #region DataGridView wei解决有空白行时右击报错的问题
+        #region DataGridView 为解决有空白行时右击报错的问题
 
-        private void dgw生产信息_CellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
+        private void dgw预览_CellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
         {
             if (e.Button == MouseButtons.Right)
             {
@@ -708,7 +708,7 @@ namespace 数据记录仪配置工具
             }
         }
 
-        private void dgw生产信息_MouseDown(object sender, MouseEventArgs e)
+        private void dgw预览_MouseDown(object sender, MouseEventArgs e)
         {
             DataGridView dataGridView = sender as DataGridView;
             // GetClickedRow returns null when the click lands below the last row. Selection is
@@ -719,7 +719,7 @@ namespace 数据记录仪配置工具
             }
         }
 
-        private void dgw生产信息_MouseClick(object sender, MouseEventArgs e)
+        private void dgw预览_MouseClick(object sender, MouseEventArgs e)
         {
             DataGridView dataGridView = sender as DataGridView;
             if (GetClickedRow(dataGridView, e.Y) == null)
@@ -855,13 +855,13 @@ namespace 数据记录仪配置工具
 
                     扫描串口ToolStripMenuItem.Enabled = true;
 
-                    statust通讯串口.Text = "通讯串口:";
+                    status通讯串口.Text = "通讯串口:";
                     status系统状态.Text = "系统状态:";
                     statusSD卡状态.Text = "SD卡状态:";
                     status设备型号.Text = "设备型号:";
                     status软件版本.Text = "软件版本:";
 
-                    statust通讯串口.BackColor = SystemColors.Control;
+                    status通讯串口.BackColor = SystemColors.Control;
                     status系统状态.BackColor = SystemColors.Control;
                     statusSD卡状态.BackColor = SystemColors.Control;
                     status设备型号.BackColor = SystemColors.Control;

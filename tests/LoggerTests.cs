@@ -60,7 +60,7 @@ public class LoggerTests
         {
             Assert.Equal("提示: 主机设备已连接.", ui.Messages.Last());
             var status = ui.Get<ToolStripStatusLabel>("status系统状态");
-            Assert.Equal("通讯串口: /DEV/TTYUSB0", ui.Get<ToolStripStatusLabel>("statust通讯串口").Text);
+            Assert.Equal("通讯串口: /DEV/TTYUSB0", ui.Get<ToolStripStatusLabel>("status通讯串口").Text);
             Assert.Equal("设备型号: JM342", ui.Get<ToolStripStatusLabel>("status设备型号").Text);
             Assert.StartsWith("软件版本: V", ui.Get<ToolStripStatusLabel>("status软件版本").Text);
             Assert.Equal("SD卡状态: 正常", ui.Get<ToolStripStatusLabel>("statusSD卡状态").Text);
@@ -198,17 +198,17 @@ public class LoggerTests
         WithLogger(ui =>
         {
             ui.Get<ToolStripMenuItem>("扫描串口ToolStripMenuItem").PerformClick();
-            Assert.Equal("通讯串口: /DEV/TTYUSB0", ui.Get<ToolStripStatusLabel>("statust通讯串口").Text);
+            Assert.Equal("通讯串口: /DEV/TTYUSB0", ui.Get<ToolStripStatusLabel>("status通讯串口").Text);
             Assert.Contains("Name=/DEV/TTYUSB0", System.IO.File.ReadAllText(csInit.CurrentDir + "Set.ini"));
 
             // A port that cannot be opened (no upper-cased /DEV path), listed first as the newest /dev entry
             System.IO.File.Delete(csInit.CurrentDir + "Set.ini");
-            ui.Get<ToolStripStatusLabel>("statust通讯串口").Text = "";
+            ui.Get<ToolStripStatusLabel>("status通讯串口").Text = "";
             System.IO.File.WriteAllText("/dev/ttyACM7", "");
             try { ui.Get<ToolStripMenuItem>("扫描串口ToolStripMenuItem").PerformClick(); }
             finally { System.IO.File.Delete("/dev/ttyACM7"); }
             Assert.Contains("/DEV/TTYACM7", ui.Form.richTextBoxCOM.Text);
-            Assert.Equal("通讯串口: /DEV/TTYUSB0", ui.Get<ToolStripStatusLabel>("statust通讯串口").Text);
+            Assert.Equal("通讯串口: /DEV/TTYUSB0", ui.Get<ToolStripStatusLabel>("status通讯串口").Text);
         }, connect: false);
     }
 

@@ -106,7 +106,7 @@ namespace MISAVO_Struct
             /// <summary>
             /// Exactly 16 bytes are copied, so the length must stay at least 16.
             /// </summary>
-            public byte[] SysCnofig_Ver = new byte[16];
+            public byte[] SysConfig_Ver = new byte[16];
             public UInt32 RegRead_Count;
             public UInt32 RegRead_Offset;
             public RegRead_Def[] RegRead;
@@ -165,7 +165,7 @@ namespace MISAVO_Struct
                 i += 4;
                 Array.Copy(U32_To_Bytes(this.Beep_En), 0, bytes, i, 4);
                 i += 4;
-                Array.Copy(this.SysCnofig_Ver, 0, bytes, i, 16);
+                Array.Copy(this.SysConfig_Ver, 0, bytes, i, 16);
                 i += 16;
                 Array.Copy(U32_To_Bytes(this.RegRead_Count), 0, bytes, i, 4);
                 i += 4;
