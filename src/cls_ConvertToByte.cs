@@ -547,7 +547,7 @@ namespace 数据记录仪配置工具
                 {
                     str += 十六进制字符串.Substring(i, 2); //把16进制转换为10进制
                 }
-                int int32 = Int32.Parse(str.ToString(), System.Globalization.NumberStyles.HexNumber);
+                int int32 = Int32.Parse(str, System.Globalization.NumberStyles.HexNumber);
                 return int32.ToString();
             }
             catch (Exception)

@@ -50,8 +50,7 @@ namespace 数据记录仪配置工具
             {
                 // The target is reset before the file is checked, so on any later failure the
                 // caller is left with cleared fields rather than the old values.
-                bool result = 清空参数变量(ref 配置参数);
-                if (result == false)
+                if (清空参数变量(ref 配置参数) == false)
                 {
                     return (false);
                 }
@@ -229,7 +228,7 @@ namespace 数据记录仪配置工具
                 List<单个从机详细参数> 多个从机详细参数 = new List<单个从机详细参数>();
                 多个从机详细参数.Clear();
 
-                DataGridView dgv_从机参数 = (fmMain.dgv_从机参数);
+                DataGridView dgv_从机参数 = fmMain.dgv_从机参数;
 
                 // The end row is inclusive: rows 4 to 6 give 3 entries.
                 int 行数 = 中止行 - 起始行 + 1;
@@ -751,7 +750,7 @@ namespace 数据记录仪配置工具
                         {
                             DataGridViewTextBoxColumn texColumn单个从机的参数 = new DataGridViewTextBoxColumn();
                             texColumn单个从机的参数.HeaderText = fmMain.dgv_从机参数.Rows[n起始行 + j].Cells["dgv_数据列名称_从机参数"].Value.ToString().Trim();
-                            texColumn单个从机的参数.Name = "dgv_" + j.ToString() + "_" + texColumn单个从机的参数.HeaderText + "序号_" + i.ToString(); ;
+                            texColumn单个从机的参数.Name = "dgv_" + j.ToString() + "_" + texColumn单个从机的参数.HeaderText + "序号_" + i.ToString();
                             texColumn单个从机的参数.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
                             texColumn单个从机的参数.SortMode = DataGridViewColumnSortMode.NotSortable;
                             n数据列名称数量++;

@@ -289,11 +289,11 @@ namespace 数据记录仪配置工具
                 }
                 else
                 {
-                    AppendRichbox_COM("INFO ---> 获取到上次使用的串口" + tmpCOM_Saved.ToString() + 返回当前日期时间() + Environment.NewLine);
+                    AppendRichbox_COM("INFO ---> 获取到上次使用的串口" + tmpCOM_Saved + 返回当前日期时间() + Environment.NewLine);
                 }
                 if (tmpCOM_Saved != "" && ports.Length >= 1 && ports.Contains(tmpCOM_Saved))
                 {
-                    AppendRichbox_COM("Info ---> 尝试连接上次使用的COM: " + tmpCOM_Saved.ToString() + Environment.NewLine);
+                    AppendRichbox_COM("Info ---> 尝试连接上次使用的COM: " + tmpCOM_Saved + Environment.NewLine);
                     if (serialPort_设置串口.IsOpen)
                     {
                         serialPort_设置串口.Close();
@@ -340,7 +340,7 @@ namespace 数据记录仪配置工具
                             csInit.Pause(0.01f);
                         }
                         AppendRichbox_COM("Info ---> 尝试初始化串口:" + ports[i] + " " + Environment.NewLine);
-                        if (!初始化串口(ports[i].ToString().ToUpper(), BAUDRATE_STR))
+                        if (!初始化串口(ports[i].ToUpper(), BAUDRATE_STR))
                         {
                             continue;
                         }
@@ -357,8 +357,8 @@ namespace 数据记录仪配置工具
                         AppendRichbox_COM("Info ---> 串口" + ports[i] + "打开成功 " + Environment.NewLine);
                         if (cls_SetCOM.取得系统状态(out tmpDUT主机系统状态, out tmpDUT主机SD卡状态, true))
                         {
-                            tmp通讯串口 = ports[i].ToString().ToUpper();
-                            IniFunc.WriteString("SerialPort", "Name", ports[i].ToString().ToUpper(), file_设置文件);
+                            tmp通讯串口 = ports[i].ToUpper();
+                            IniFunc.WriteString("SerialPort", "Name", ports[i].ToUpper(), file_设置文件);
                     AppendRichbox_COM("Info ---> 取得系统状态成功,开始获取其他信息 " + Environment.NewLine);
                     break;
                         }
@@ -520,7 +520,7 @@ namespace 数据记录仪配置工具
                 //直接分割返回的数据即可
                 string[] tmp返回数据指令 = tmpserialPort_设置串口_DataReceived.Split(new char[] { (char)(0x20) }, StringSplitOptions.RemoveEmptyEntries);
                 //取得SD卡状态
-                switch (tmp返回数据指令[8].ToString())
+                switch (tmp返回数据指令[8])
                 {
                     case "00":
                         SD卡状态 = "正常";
@@ -536,7 +536,7 @@ namespace 数据记录仪配置工具
                         break;
                 }
                 //取得系统状态
-                switch (tmp返回数据指令[9].ToString())
+                switch (tmp返回数据指令[9])
                 {
                     case "00":
                         系统状态 = "正常";
@@ -594,7 +594,7 @@ namespace 数据记录仪配置工具
                 //直接分割返回的数据即可
                 string[] tmp返回数据指令 = tmpserialPort_设置串口_DataReceived.Split(new char[] { (char)(0x20) }, StringSplitOptions.RemoveEmptyEntries);
                 //取得SD卡状态
-                switch (tmp返回数据指令[8].ToString())
+                switch (tmp返回数据指令[8])
                 {
                     case "00":
                         SD卡状态 = "正常";
@@ -610,7 +610,7 @@ namespace 数据记录仪配置工具
                         break;
                 }
                 //取得系统状态
-                switch (tmp返回数据指令[9].ToString())
+                switch (tmp返回数据指令[9])
                 {
                     case "00":
                         系统状态 = "正常";
@@ -914,7 +914,7 @@ namespace 数据记录仪配置工具
                 }
                 string[] tmp返回数据 = tmpserialPort_设置串口_DataReceived.Split(new char[] { (char)(0x20) }, StringSplitOptions.RemoveEmptyEntries);
                 //SD卡状态
-                switch (tmp返回数据[6].ToString())
+                switch (tmp返回数据[6])
                 {
                     case "00":
                         SD卡状态 = "正常";
@@ -933,11 +933,11 @@ namespace 数据记录仪配置工具
                         break;
                 }
                 //SD卡容量
-                ulong tmpSD卡容量 = Convert.ToUInt64(tmp返回数据[7].ToString() + tmp返回数据[8].ToString()
-                                        + tmp返回数据[9].ToString() + tmp返回数据[10].ToString()
-                                        + tmp返回数据[11].ToString() + tmp返回数据[12].ToString()
-                                        + tmp返回数据[13].ToString() + tmp返回数据[14].ToString(), 16);
-                SD卡容量 = ((double)tmpSD卡容量 * 0.000000001).ToString("0.000") + " G";
+                ulong tmpSD卡容量 = Convert.ToUInt64(tmp返回数据[7] + tmp返回数据[8]
+                                        + tmp返回数据[9] + tmp返回数据[10]
+                                        + tmp返回数据[11] + tmp返回数据[12]
+                                        + tmp返回数据[13] + tmp返回数据[14], 16);
+                SD卡容量 = (tmpSD卡容量 * 0.000000001).ToString("0.000") + " G";
                 return true;
             }
             catch (Exception ex)
@@ -1006,7 +1006,7 @@ namespace 数据记录仪配置工具
                     csInit.Pause(0.001f);
                 }
                 string[] tmp返回数据 = tmpserialPort_设置串口_DataReceived.Split(new char[] { (char)(0x20) }, StringSplitOptions.RemoveEmptyEntries);
-                if (tmp返回数据[7].ToString() == "01")
+                if (tmp返回数据[7] == "01")
                 {
                     return true;
                 }
@@ -1067,7 +1067,7 @@ namespace 数据记录仪配置工具
                     csInit.Pause(0.001f);
                 }
                 string[] tmp返回数据 = tmpserialPort_设置串口_DataReceived.Split(new char[] { (char)(0x20) }, StringSplitOptions.RemoveEmptyEntries);
-                if (tmp返回数据[7].ToString() == "01")
+                if (tmp返回数据[7] == "01")
                 {
                     return true;
                 }
@@ -1161,8 +1161,8 @@ namespace 数据记录仪配置工具
                 if (tmp总配置文件大小 <= 1024)
                 {
                     //头文件
-                    string tmp长度 = ((int)(tmp总配置文件大小 + 8)).ToString("X").PadLeft(4, '0');             //总长度
-                    string tmp配置文件大小 = ((int)(tmp总配置文件大小)).ToString("X").PadLeft(8, '0');         //配置数据长度
+                    string tmp长度 = (tmp总配置文件大小 + 8).ToString("X").PadLeft(4, '0');             //总长度
+                    string tmp配置文件大小 = tmp总配置文件大小.ToString("X").PadLeft(8, '0');         //配置数据长度
                     string tmp地址偏移 = "00 00 00 00";                                                         //地址偏移
                     string tmp头文件 = "5A A5 01 03 " +
                                         tmp长度.Substring(0, 2) + " " +
@@ -1198,9 +1198,9 @@ namespace 数据记录仪配置工具
                     for (int i = 0; i < tmp整数写入次数; i++)
                     {
                         //头文件
-                        string tmp长度 = ((int)(1024 + 8)).ToString("X").PadLeft(4, '0');            //总长度
-                        string tmp配置文件大小 = ((int)(tmp总配置文件大小)).ToString("X").PadLeft(8, '0');        //配置数据长度
-                        tmp地址偏移 = ((int)(i * 1024)).ToString("X").PadLeft(8, '0');            //地址偏移
+                        string tmp长度 = (1024 + 8).ToString("X").PadLeft(4, '0');            //总长度
+                        string tmp配置文件大小 = tmp总配置文件大小.ToString("X").PadLeft(8, '0');        //配置数据长度
+                        tmp地址偏移 = (i * 1024).ToString("X").PadLeft(8, '0');            //地址偏移
                         string tmp地址偏移_ = tmp地址偏移.Substring(0, 2) + " " +
                                             tmp地址偏移.Substring(2, 2) + " " +
                                             tmp地址偏移.Substring(4, 2) + " " +
@@ -1236,9 +1236,9 @@ namespace 数据记录仪配置工具
                     if (tmp余数写入次数 > 0)
                     {
                         //头文件
-                        string tmp长度 = ((int)(tmp余数写入次数 + 8)).ToString("X").PadLeft(4, '0');              //总长度
-                        string tmp配置文件大小 = ((int)(tmp总配置文件大小)).ToString("X").PadLeft(8, '0');        //配置数据长度
-                        tmp地址偏移 = ((int)(tmp整数写入次数 * 1024)).ToString("X").PadLeft(8, '0');             //地址偏移
+                        string tmp长度 = (tmp余数写入次数 + 8).ToString("X").PadLeft(4, '0');              //总长度
+                        string tmp配置文件大小 = tmp总配置文件大小.ToString("X").PadLeft(8, '0');        //配置数据长度
+                        tmp地址偏移 = (tmp整数写入次数 * 1024).ToString("X").PadLeft(8, '0');             //地址偏移
                         string tmp地址偏移_ = tmp地址偏移.Substring(0, 2) + " " +
                                             tmp地址偏移.Substring(2, 2) + " " +
                                             tmp地址偏移.Substring(4, 2) + " " +
@@ -1321,7 +1321,7 @@ namespace 数据记录仪配置工具
                 }
                 DUT返回数据 = tmpserialPort_设置串口_DataReceived.Trim();
                 string[] tmp返回数据 = tmpserialPort_设置串口_DataReceived.Trim().Split(new char[] { (char)(0x20) }, StringSplitOptions.RemoveEmptyEntries);
-                if (tmp返回数据[7].ToString() == "01")   //传输成功01，A5
+                if (tmp返回数据[7] == "01")   //传输成功01，A5
                 {
                     return true;
                 }
@@ -1450,7 +1450,7 @@ namespace 数据记录仪配置工具
                         case 10:
                             string tmp文件名的前缀 = "";
                             for (int m = i; m < i + 32; m++)
-                                tmp文件名的前缀 += (tmp总配置参数[m].ToString() + " ");
+                                tmp文件名的前缀 += (tmp总配置参数[m] + " ");
                             tmp系统配置.文件名的前缀 = cls_ConvertToByte.Hex2Ascii(tmp文件名的前缀);
                             break;
                             //{11开始跳到第18个字节：Keep.
@@ -1475,7 +1475,7 @@ namespace 数据记录仪配置工具
                         case 20:
                             string tmp配置信息版本号 = "";
                             for (int m = i; m < i + 16; m++)
-                                tmp配置信息版本号 += (tmp总配置参数[m].ToString() + " ");
+                                tmp配置信息版本号 += (tmp总配置参数[m] + " ");
                             tmp系统配置.配置信息版本号 = cls_ConvertToByte.Hex2Ascii(tmp配置信息版本号);
                             break;
                         case 24:
@@ -1780,7 +1780,7 @@ namespace 数据记录仪配置工具
                 #region 数据列名称
                 string tmp数据列名称 = "";
                 for (int m = iAddr; m < (iAddr + 32); m++)
-                    tmp数据列名称 += (所有配置参数[m].ToString() + " ");
+                    tmp数据列名称 += (所有配置参数[m] + " ");
                 tmp单个从机详细参数.数据列名称 = cls_ConvertToByte.Hex2Ascii(tmp数据列名称);
                 iAddr = iAddr + 32;
                 #endregion
@@ -1873,14 +1873,14 @@ namespace 数据记录仪配置工具
                 #region 数据前缀
                 string tmp数据前缀 = "";
                 for (int m = iAddr; m < (iAddr + 8); m++)
-                    tmp数据前缀 += (所有配置参数[m].ToString() + " ");
+                    tmp数据前缀 += (所有配置参数[m] + " ");
                 tmp单个从机详细参数.数据前缀 = cls_ConvertToByte.Hex2Ascii(tmp数据前缀);
                 iAddr = iAddr + 8;
                 #endregion
                 #region 数据后缀
                 string tmp数据后缀 = "";
                 for (int m = iAddr; m < (iAddr + 8); m++)
-                    tmp数据后缀 += (所有配置参数[m].ToString() + " ");
+                    tmp数据后缀 += (所有配置参数[m] + " ");
                 tmp单个从机详细参数.数据后缀 = cls_ConvertToByte.Hex2Ascii(tmp数据后缀);
                 iAddr = iAddr + 8;
                 #endregion
@@ -1944,7 +1944,7 @@ namespace 数据记录仪配置工具
                     if (tmp读取次数 == 0)
                     {
                         //头文件
-                        string tmp地址偏移 = ((int)(tmp读取次数 * 1024)).ToString("X").PadLeft(8, '0');            //地址偏移
+                        string tmp地址偏移 = (tmp读取次数 * 1024).ToString("X").PadLeft(8, '0');            //地址偏移
                         string tmp地址偏移_ = tmp地址偏移.Substring(0, 2) + " " +
                                             tmp地址偏移.Substring(2, 2) + " " +
                                             tmp地址偏移.Substring(4, 2) + " " +
@@ -1974,7 +1974,7 @@ namespace 数据记录仪配置工具
                         for (int i = 1; i < tmp整数读取次数; i++)
                         {
                             //头文件
-                            string tmp地址偏移 = ((int)(tmp读取次数 * 1024)).ToString("X").PadLeft(8, '0');            //地址偏移
+                            string tmp地址偏移 = (tmp读取次数 * 1024).ToString("X").PadLeft(8, '0');            //地址偏移
                             string tmp地址偏移_ = tmp地址偏移.Substring(0, 2) + " " +
                                                 tmp地址偏移.Substring(2, 2) + " " +
                                                 tmp地址偏移.Substring(4, 2) + " " +
@@ -1998,7 +1998,7 @@ namespace 数据记录仪配置工具
                         if (tmp余数读取次数 > 0)
                         {
                             //头文件
-                            string tmp地址偏移 = ((int)(tmp读取次数 * 1024)).ToString("X").PadLeft(8, '0');       //地址偏移
+                            string tmp地址偏移 = (tmp读取次数 * 1024).ToString("X").PadLeft(8, '0');       //地址偏移
                             string tmp地址偏移_ = tmp地址偏移.Substring(0, 2) + " " +
                                                 tmp地址偏移.Substring(2, 2) + " " +
                                                 tmp地址偏移.Substring(4, 2) + " " +
@@ -2100,7 +2100,7 @@ namespace 数据记录仪配置工具
                 {
                     return false;
                 }
-                s总配置文件大小 = tmp返回数据[6].ToString() + tmp返回数据[7].ToString() + tmp返回数据[8].ToString() + tmp返回数据[9].ToString();
+                s总配置文件大小 = tmp返回数据[6] + tmp返回数据[7] + tmp返回数据[8] + tmp返回数据[9];
                 return true;
             }
             catch (Exception ex)
@@ -2221,7 +2221,7 @@ namespace 数据记录仪配置工具
                         case 10:
                             string tmp文件名的前缀 = "";
                             for (int m = i; m < i + 32; m++)
-                                tmp文件名的前缀 += (tmp总配置参数[m].ToString() + " ");
+                                tmp文件名的前缀 += (tmp总配置参数[m] + " ");
                             tmp系统配置.文件名的前缀 = cls_ConvertToByte.Hex2Ascii(tmp文件名的前缀);
                             break;
                         //{11开始跳到第18个字节：Keep.
@@ -2246,7 +2246,7 @@ namespace 数据记录仪配置工具
                         case 20:
                             string tmp配置信息版本号 = "";
                             for (int m = i; m < i + 16; m++)
-                                tmp配置信息版本号 += (tmp总配置参数[m].ToString() + " ");
+                                tmp配置信息版本号 += (tmp总配置参数[m] + " ");
                             tmp系统配置.配置信息版本号 = cls_ConvertToByte.Hex2Ascii(tmp配置信息版本号);
                             break;
                         case 24:
@@ -2284,22 +2284,18 @@ namespace 数据记录仪配置工具
                 tmplist详细参数_预览产生随机数用.Clear();
                 //添加时间列
                 DataGridViewTextBoxColumn column_时间 = new DataGridViewTextBoxColumn();
-                {
-                    {
-                        column_时间.HeaderText = "时间";
-                        column_时间.Name = "dgv_时间";
-                        column_时间.AutoSizeMode = DataGridViewAutoSizeColumnMode.NotSet;
-                        column_时间.SortMode = DataGridViewColumnSortMode.NotSortable;
-                        column_时间.Width = 170;
-                        column_时间.Frozen = true;
-                        fmMain.dgw预览.Columns.Add(column_时间);                                        //添加新列
-                        tmplist详细参数_预览产生随机数用.Add(new 详细参数_预览产生随机数用("",              //数据类型
-                                                                                        column_时间.Name,   //列名键值对
-                                                                                        "",//小数位数
-                                                                                        "",           //数据前缀
-                                                                                        ""));          //数据后缀
-                    }
-                }
+                column_时间.HeaderText = "时间";
+                column_时间.Name = "dgv_时间";
+                column_时间.AutoSizeMode = DataGridViewAutoSizeColumnMode.NotSet;
+                column_时间.SortMode = DataGridViewColumnSortMode.NotSortable;
+                column_时间.Width = 170;
+                column_时间.Frozen = true;
+                fmMain.dgw预览.Columns.Add(column_时间);                                        //添加新列
+                tmplist详细参数_预览产生随机数用.Add(new 详细参数_预览产生随机数用("",              //数据类型
+                                                                                column_时间.Name,   //列名键值对
+                                                                                "",//小数位数
+                                                                                "",           //数据前缀
+                                                                                ""));          //数据后缀
                 for (int i = 0; i < tmp系统配置.all单个从机.Count; i++)
                 {
                     //解析所有从机参数信息
@@ -2319,22 +2315,18 @@ namespace 数据记录仪配置工具
                             tmp系统配置.all单个从机[i].all从机参数[j].数据列名称.Trim() != "---")
                         {
                             DataGridViewTextBoxColumn column = new DataGridViewTextBoxColumn();
-                            {
-                                {
-                                    column.HeaderText = tmp系统配置.all单个从机[i].all从机参数[j].数据列名称.Trim();       //显示列名
-                                    column.Name = "dgv_" + j.ToString() + "_" + tmp系统配置.all单个从机[i].all从机参数[j].数据列名称.Trim() + "序号_" + i.ToString();       //列名键值对(作为标识符)
-                                    column.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
-                                    column.SortMode = DataGridViewColumnSortMode.NotSortable;//列排序模式
-                                    tmp数据列名称数量 += 1;
-                                    tmp数据列名称.Append(tmp系统配置.all单个从机[i].all从机参数[j].数据列名称.Trim() + ",");
-                                    fmMain.dgw预览.Columns.Add(column);                                        //添加新列
-                                    tmplist详细参数_预览产生随机数用.Add(new 详细参数_预览产生随机数用(tmp系统配置.all单个从机[i].all从机参数[j].数据类型.Trim(),              //数据类型
-                                                                                                    column.Name,   //列名键值对
-                                                                                                    tmp系统配置.all单个从机[i].all从机参数[j].小数位数.Trim(),//小数位数
-                                                                                                    tmp系统配置.all单个从机[i].all从机参数[j].数据前缀,           //数据前缀
-                                                                                                    tmp系统配置.all单个从机[i].all从机参数[j].数据后缀));          //数据后缀
-                                }
-                            }
+                            column.HeaderText = tmp系统配置.all单个从机[i].all从机参数[j].数据列名称.Trim();       //显示列名
+                            column.Name = "dgv_" + j.ToString() + "_" + tmp系统配置.all单个从机[i].all从机参数[j].数据列名称.Trim() + "序号_" + i.ToString();       //列名键值对(作为标识符)
+                            column.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+                            column.SortMode = DataGridViewColumnSortMode.NotSortable;//列排序模式
+                            tmp数据列名称数量 += 1;
+                            tmp数据列名称.Append(tmp系统配置.all单个从机[i].all从机参数[j].数据列名称.Trim() + ",");
+                            fmMain.dgw预览.Columns.Add(column);                                        //添加新列
+                            tmplist详细参数_预览产生随机数用.Add(new 详细参数_预览产生随机数用(tmp系统配置.all单个从机[i].all从机参数[j].数据类型.Trim(),              //数据类型
+                                                                                            column.Name,   //列名键值对
+                                                                                            tmp系统配置.all单个从机[i].all从机参数[j].小数位数.Trim(),//小数位数
+                                                                                            tmp系统配置.all单个从机[i].all从机参数[j].数据前缀,           //数据前缀
+                                                                                            tmp系统配置.all单个从机[i].all从机参数[j].数据后缀));          //数据后缀
                         }
                     }
                     AppendRichbox_COM("    数据列名称数量: " + tmp数据列名称数量.ToString() + Environment.NewLine);
@@ -2457,7 +2449,7 @@ namespace 数据记录仪配置工具
                 {
                     for (int i = 0; i < ports.Length; i++)
                     {
-                        string tmp串口名 = ports[i].ToString().ToUpper();
+                        string tmp串口名 = ports[i].ToUpper();
                         AppendRichbox_COM("INFO ---> 扫描主机串口: " + tmp串口名 + " ..." + 返回当前日期时间() + Environment.NewLine);
                         if (serialPort_设置串口.IsOpen)
                         {

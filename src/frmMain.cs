@@ -227,7 +227,7 @@ namespace 数据记录仪配置工具
             lbl提示_预览.Text = "提示: 此为预览界面,数据随机生成,非SD卡数据,不支持读取SD卡!";
 
             
-            this.Text = "MISAVO Modbus数据记录仪配置工具 " + SoftVer.ToString() + this.软件标题信息;
+            this.Text = "MISAVO Modbus数据记录仪配置工具 " + SoftVer + this.软件标题信息;
 
 
 

@@ -304,7 +304,7 @@ namespace 数据记录仪配置工具
             try
             {
                 this.dgv_从机.Rows[i_序号位置].Cells["dgv_从机地址"].Value = this.s单个从机.从机地址.PadLeft(2, '0');
-                this.dgv_从机.Rows[i_序号位置].Cells["dgv_起始地址"].Value = this.s单个从机.起始地址.ToString().PadLeft(4, '0');
+                this.dgv_从机.Rows[i_序号位置].Cells["dgv_起始地址"].Value = this.s单个从机.起始地址.PadLeft(4, '0');
                 this.dgv_从机.Rows[i_序号位置].Cells["dgv_寄存器数量"].Value = this.s单个从机.寄存器数量;
                 this.dgv_从机.Rows[i_序号位置].Cells["dgv_功能码"].Value = this.s单个从机.功能码;
                 this.dgv_从机.Rows[i_序号位置].Cells["dgv_读取设备超时时间"].Value = this.s单个从机.读取设备超时时间;
@@ -523,7 +523,7 @@ namespace 数据记录仪配置工具
                         可用序号参数.Remove(s已经存在的序号名);
                     }
                 }
-                return 可用序号参数[0].ToString();
+                return 可用序号参数[0];
             }
             catch (Exception ex)
             {

@@ -226,7 +226,7 @@ namespace 数据记录仪配置工具
                 if (saveFileDialog.ShowDialog() == DialogResult.OK)
                 {
                     // The file is written from the current grid contents, not from the preview.
-                    cls_JSS.存储界面参数到文件(saveFileDialog.FileName.ToString());
+                    cls_JSS.存储界面参数到文件(saveFileDialog.FileName);
                 }
                 btn保存当前配置参数到文件_参数设置.Enabled = true;
             }
@@ -403,7 +403,7 @@ namespace 数据记录仪配置工具
                 fmConfig.Text = "新增从机 ---> 序号: " + s单个从机.序号;
 
                 //从机地址
-                fmConfig.cmb从机地址.Text = s单个从机.序号.ToString().PadLeft(2, '0');
+                fmConfig.cmb从机地址.Text = s单个从机.序号.PadLeft(2, '0');
 
                 //寄存器数量
                 fmConfig.i已经存在的寄存器数量 = this.dgv_从机参数.Rows.Count;
@@ -462,7 +462,7 @@ namespace 数据记录仪配置工具
                 // The slave address is padded to 2 digits and the start address to 4. For example,
                 // "5" becomes "05" and "300" becomes "0300".
                 this.dgv_从机.Rows[i从机行].Cells["dgv_从机地址"].Value = s单个从机.从机地址.PadLeft(2,'0');
-                this.dgv_从机.Rows[i从机行].Cells["dgv_起始地址"].Value = s单个从机.起始地址.ToString().PadLeft(4, '0');
+                this.dgv_从机.Rows[i从机行].Cells["dgv_起始地址"].Value = s单个从机.起始地址.PadLeft(4, '0');
                 this.dgv_从机.Rows[i从机行].Cells["dgv_寄存器数量"].Value = s单个从机.寄存器数量;
                 this.dgv_从机.Rows[i从机行].Cells["dgv_功能码"].Value = s单个从机.功能码;
                 this.dgv_从机.Rows[i从机行].Cells["dgv_读取设备超时时间"].Value = s单个从机.读取设备超时时间;

@@ -294,20 +294,17 @@ namespace 数据记录仪配置工具
             // order in 初始化系统参数.
             if (e.RowIndex == 0 || e.RowIndex == 5 || e.RowIndex == 6)
             {
-                using (Pen p = new Pen(dgv_系统参数.GridColor))
-                {
-                    e.Graphics.FillRectangle(Brushes.LightSteelBlue, e.CellBounds);
-                    e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Left, e.CellBounds.Bottom, e.CellBounds.Left, e.CellBounds.Top);
-                    e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Left, e.CellBounds.Bottom, e.CellBounds.Right, e.CellBounds.Bottom);
-                    e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Right, e.CellBounds.Top, e.CellBounds.Right, e.CellBounds.Bottom);
-                    e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Left, e.CellBounds.Top, e.CellBounds.Right, e.CellBounds.Top);
+                e.Graphics.FillRectangle(Brushes.LightSteelBlue, e.CellBounds);
+                e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Left, e.CellBounds.Bottom, e.CellBounds.Left, e.CellBounds.Top);
+                e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Left, e.CellBounds.Bottom, e.CellBounds.Right, e.CellBounds.Bottom);
+                e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Right, e.CellBounds.Top, e.CellBounds.Right, e.CellBounds.Bottom);
+                e.Graphics.DrawLine(Pens.LightSkyBlue, e.CellBounds.Left, e.CellBounds.Top, e.CellBounds.Right, e.CellBounds.Top);
 
-                    if (e.Value != null)
-                    {
-                        e.Graphics.DrawString(e.Value.ToString(), e.CellStyle.Font,
-                                          Brushes.Black, e.CellBounds.X + 2,
-                                          e.CellBounds.Y + 5, StringFormat.GenericDefault);
-                    }
+                if (e.Value != null)
+                {
+                    e.Graphics.DrawString(e.Value.ToString(), e.CellStyle.Font,
+                                      Brushes.Black, e.CellBounds.X + 2,
+                                      e.CellBounds.Y + 5, StringFormat.GenericDefault);
                 }
                 e.Handled = true;
 
