@@ -239,7 +239,7 @@ namespace 数据记录仪配置工具
                 string 上一行的起始地址 = "";
                 for (int i = 0; i < this.dgv_从机参数.Rows.Count; i++)
                 {
-                    string 预存值 = ((DataGridViewTextBoxCell)this.dgv_从机参数.Rows[i].Cells["dgv_序号_从机参数"]).Value.ToString().Trim();
+                    string 预存值 = this.dgv_从机参数.Rows[i].Cells["dgv_序号_从机参数"].Value.ToString().Trim();
                     if (预存值 != "")
                     {
                         if (当前行的序号 == "")
@@ -257,7 +257,7 @@ namespace 数据记录仪配置工具
                             当前行的序号 = 预存值;
                         }
                     }
-                    if (((DataGridViewTextBoxCell)this.dgv_从机参数.Rows[i].Cells["dgv_起始地址_从机参数"]).Value.ToString().Trim() == "")
+                    if (this.dgv_从机参数.Rows[i].Cells["dgv_起始地址_从机参数"].Value.ToString().Trim() == "")
                     {
                         this.dgv_从机参数.Focus();
                         this.dgv_从机参数.Rows[i].Selected = true;
@@ -266,18 +266,18 @@ namespace 数据记录仪配置工具
                     }
                     if (预存值 != "")
                     {
-                        上一行的起始地址 = ((DataGridViewTextBoxCell)this.dgv_从机参数.Rows[i].Cells["dgv_起始地址_从机参数"]).Value.ToString().Trim();
+                        上一行的起始地址 = this.dgv_从机参数.Rows[i].Cells["dgv_起始地址_从机参数"].Value.ToString().Trim();
                     }
                     else
                     {
-                        if (int.Parse(((DataGridViewTextBoxCell)this.dgv_从机参数.Rows[i].Cells["dgv_起始地址_从机参数"]).Value.ToString().Trim()) - 1 != int.Parse(上一行的起始地址))
+                        if (int.Parse(this.dgv_从机参数.Rows[i].Cells["dgv_起始地址_从机参数"].Value.ToString().Trim()) - 1 != int.Parse(上一行的起始地址))
                         {
                             this.dgv_从机参数.Focus();
                             this.dgv_从机参数.Rows[i].Selected = true;
                             System.Windows.Forms.MessageBox.Show("此行参数的起始地址不是连续!", "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                             return false;
                         }
-                        上一行的起始地址 = ((DataGridViewTextBoxCell)this.dgv_从机参数.Rows[i].Cells["dgv_起始地址_从机参数"]).Value.ToString().Trim();
+                        上一行的起始地址 = this.dgv_从机参数.Rows[i].Cells["dgv_起始地址_从机参数"].Value.ToString().Trim();
                     }
                 }
                 return true;
