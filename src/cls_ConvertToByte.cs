@@ -143,7 +143,7 @@ namespace 数据记录仪配置工具
                 //字节40~71：文件名的前缀，长度不要大于32
                 if (SysConfig.文件名的前缀 != "")
                 {
-                    if (SysConfig.文件名的前缀.Length > 32 || !csInit.illegalCharacter(SysConfig.文件名的前缀))
+                    if (SysConfig.文件名的前缀.Length > 32 || !csInit.IsLegalCharacter(SysConfig.文件名的前缀))
                     {
                         AppendRichbox_COM("Error ---> 文件名的前缀长度大于32或含非法字符: " + SysConfig.文件名的前缀 + 返回当前日期时间() + Environment.NewLine);
                         MessageBox.Show("文件名的前缀长度大于32或含非法字符:" + SysConfig.文件名的前缀, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -184,7 +184,7 @@ namespace 数据记录仪配置工具
                 //字节80~95：配置信息版本号
                 if (SysConfig.配置信息版本号 != "")
                 {
-                    if (SysConfig.配置信息版本号.Length > 16 || !csInit.illegalCharacter(SysConfig.配置信息版本号))
+                    if (SysConfig.配置信息版本号.Length > 16 || !csInit.IsLegalCharacter(SysConfig.配置信息版本号))
                     {
                         AppendRichbox_COM("Error ---> 配置信息版本号长度大于16或含非法字符: " + SysConfig.配置信息版本号 + 返回当前日期时间() + Environment.NewLine);
                         MessageBox.Show("配置信息版本号长度大于16或含非法字符:" + SysConfig.配置信息版本号, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);

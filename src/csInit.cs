@@ -63,7 +63,7 @@ namespace 数据记录仪配置工具
         /// <summary>
         /// 不含文件名不允许的字符时返回true
         /// </summary>
-        public static bool illegalCharacter(string str)
+        public static bool IsLegalCharacter(string str)
         {
             return str.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && str.IndexOfAny(new char[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' }) < 0;
         }
